@@ -5,6 +5,7 @@ using System.Security;
 using System.Windows.Forms;
 
 using System;
+using System.IO;
 
 using QuaviLor.Dashboard;
 using QuaviLor.Dashboard.Components.Controls;
@@ -66,7 +67,7 @@ namespace QuaviLor.Dashboard.Components
 			{
 				ThemeClass thTheme = new ThemeClass(pcPrefs.pnPrefs.strCurrentTheme, false);
 				bmpGradient = thTheme.V2MainBackground;
-				bmpClose = new Bitmap(Application.StartupPath + "\\Images\\window_close.bmp");
+				bmpClose = new Bitmap(Path.Combine(Application.StartupPath, "Images/window_close.bmp"));
 				ComponentTextColor = thTheme.V2FontColor;
 				closeButton = new QuaviLor.Dashboard.Components.Controls.ComponentButton();
 				closeButton.Parent = this;
@@ -184,17 +185,5 @@ namespace QuaviLor.Dashboard.Components
 		Maximize,
 		None
 	}
-
-	#region Structures
-
-	public struct RECT 
-	{
-		public int left;
-		public int right;
-		public int top;
-		public int bottom;
-	}
-
-	#endregion
 
 }

@@ -1,0 +1,15 @@
+#!/usr/bin/env bash
+# Starts Dashboard as a user would: builds it if it is not built yet, runs the setup stand-in
+# (it writes the installer's registry values only when they are missing), starts Xvfb when
+# there is no display, then dbstart.exe with the given arguments (a .pimsxml file or a pims://
+# link installs a package).
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+[ -f bin/dbstart.exe ] || bash build.sh || exit 1
+mono bin/setup.exe || exit 1
+if [ -z "$DISPLAY" ]; then
+  d=70; while [ -e /tmp/.X$d-lock ]; do d=$((d+1)); done
+  Xvfb :$d -screen 0 1280x1024x24 -nolisten tcp >/dev/null 2>&1 &
+  export DISPLAY=:$d; sleep 1
+fi
+exec mono bin/dbstart.exe "$@"
