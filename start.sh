@@ -5,11 +5,15 @@
 # link installs a package).
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+# Without it HKLM lives in /etc/mono/registry, which only root may write.
+export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-$HOME/.mono/registry}"
 [ -f bin/dbstart.exe ] || bash build.sh || exit 1
 mono bin/setup.exe || exit 1
 if [ -z "$DISPLAY" ]; then
   d=70; while [ -e /tmp/.X$d-lock ]; do d=$((d+1)); done
   Xvfb :$d -screen 0 1280x1024x24 -nolisten tcp >/dev/null 2>&1 &
   export DISPLAY=:$d; sleep 1
+  # A tray, so that the auto-hidden bar's icon can be clicked.
+  command -v trayer >/dev/null && trayer --edge bottom --align right >/dev/null 2>&1 &
 fi
 exec mono bin/dbstart.exe "$@"

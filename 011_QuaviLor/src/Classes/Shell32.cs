@@ -183,18 +183,11 @@ namespace QuaviLor.Classes
 			else 
 				suImage = SHGFI_SMALLICON;
 		
-			// With SHGFI_USEFILEATTRIBUTES the file need not exist; the icon comes from the name
-			// and extension alone. The return value is not checked, so a failed lookup leaves
-			// hIcon zero.
-			SHGetFileInfo(strFileName, FILE_ATTRIBUTE_NORMAL, ref shfile, sizeSHFILEINFO, SHGFI_ICON | SHGFI_USEFILEATTRIBUTES | suImage);
-		
-			// Get icon into a proper .NET object
+			// There is no shell here: the icon comes from ExtractIcon(string), at the asked size.
 			try 
 			{
-				// A zero handle makes FromHandle throw ArgumentException, which becomes a null
-				// result. The icon does not own the handle, so disposing it does not free the
-				// native icon.
-				res = Icon.FromHandle(shfile.hIcon);
+				int nSize = (suImage == SHGFI_LARGEICON) ? 32 : 16;
+				res = Icon.FromHandle(new Bitmap(ExtractIcon(strFileName).ToBitmap(), nSize, nSize).GetHicon());
 			} 
 			catch (ArgumentException)
 			{
@@ -202,6 +195,28 @@ namespace QuaviLor.Classes
 			}
 		
 			return res;
+		}
+		
+		/// <summary>
+		/// The icon for a file without the shell: the file's own .ico, the folder icon for a
+		/// folder, else (also for an .ico that cannot be read) the application icon.
+		/// </summary>
+		public static Icon ExtractIcon(string strFileName)
+		{
+			if (Directory.Exists(strFileName))
+				return new Icon(typeof(Shell32).Assembly.GetManifestResourceStream("QuaviLor.Classes.folder.ico"));
+			if (Path.GetExtension(strFileName).ToLower() == ".ico" && File.Exists(strFileName))
+			{
+				try
+				{
+					return new Icon(strFileName);
+				}
+				catch (Exception)
+				{
+					// Not a readable icon file: the application icon below.
+				}
+			}
+			return SystemIcons.Application;
 		}
 		
 		/// <summary>

@@ -154,6 +154,11 @@ namespace QuaviLor.Prospect.UI.Controls.AttachPanel
 
 		private void InitializeMenu()
 		{
+			// The items measure and draw their text with the menu's font.
+			menu.Font = this.Font;
+			menu.MenuItems.Add(new MELLANOMenuItem(menu, "Open", new EventHandler(Menu_OpenClick)));
+			menu.MenuItems.Add(new MELLANOMenuItem(menu, "Save", new EventHandler(Menu_SaveClick)));
+			menu.MenuItems.Add(new MELLANOMenuItem(menu, "Delete", new EventHandler(Menu_DeleteClick)));
 		}
 
 		private void Menu_OpenClick(object sender, EventArgs e)

@@ -1,0 +1,8 @@
+namespace QuaviLor.Classes
+{
+	public enum IconSize
+	{
+		Large,
+		Small
+	}
+}

@@ -1,0 +1,108 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using QuaviLor.Classes;
+using QuaviLor.Prospect.UI.Controls.AttachPanel;
+using QuaviLor.Prospect.UI.Controls.Menus;
+using Xunit;
+
+namespace Dashboard.Tests.Lib
+{
+	/// <summary>
+	/// AttachPanel laying out its links, each link's Open/Save/Delete menu, and the icons
+	/// Shell32.ExtractIcon gives without a shell.
+	/// </summary>
+	public class AttachPanelTests
+	{
+		[Fact]
+		public void PanelWrapsLinksAndPassesTheirMenuOn()
+		{
+			string strTag = Guid.NewGuid().ToString("N").Substring(0, 8);
+			string[] files = { "/mail/" + strTag + "-1.txt", "/mail/" + strTag + "-2.txt", "/mail/" + strTag + "-3.txt" };
+			Form f = new Form();
+			AttachPanel p = new AttachPanel();
+			p.Parent = f;
+			p.Width = 1000;
+			string strEvents = "";
+			p.AttachLinkOpened += s => strEvents += "open " + s + ";";
+			p.AttachLinkSaved += s => strEvents += "save " + s + ";";
+			p.AttachLinkDeleted += s => strEvents += "delete " + s + ";";
+			f.Show();
+			try
+			{
+				p.AddLabels(files);
+				Assert.Equal(3, p.LinkCount);
+				Assert.Equal(files[1], p[1].Filename);
+				Assert.Equal(strTag + "-2.txt", p[1].Text);
+				AttachLink[] l = { (AttachLink)p.Controls[0], (AttachLink)p.Controls[1], (AttachLink)p.Controls[2] };
+				Assert.NotNull(l[0].Icon);
+				int h = l[0].Height;
+				Assert.Equal(h, p.Height);
+
+				// Two fit in the first row, the third wraps
+				p.Width = l[0].Width + l[1].Width;
+				// With a window, the panel's new height arrives through the message loop
+				Application.DoEvents();
+				Assert.Equal(new Point(l[0].Width, 0), l[1].Location);
+				Assert.Equal(new Point(0, h), l[2].Location);
+				Assert.Equal(2 * h, p.Height);
+
+				p.RemoveLink(files[0]);
+				Application.DoEvents();
+				Assert.Equal(2, p.LinkCount);
+				Assert.Equal(new Point(0, 0), l[1].Location);
+				Assert.Equal(new Point(l[1].Width, 0), l[2].Location);
+				Assert.Equal(h, p.Height);
+
+				MELLANOContextMenu menu = (MELLANOContextMenu)typeof(AttachLink).GetField("menu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(l[1]);
+				Assert.Equal(3, menu.MenuItems.Count);
+				foreach (MenuItem mi in menu.MenuItems)
+					mi.PerformClick();
+				Assert.Equal("open " + files[1] + ";save " + files[1] + ";delete " + files[1] + ";", strEvents);
+
+				p.ClearLabels();
+				Application.DoEvents();
+				Assert.Equal(0, p.LinkCount);
+				Assert.Equal(0, p.Height);
+			}
+			finally
+			{
+				f.Close();
+			}
+		}
+
+		[Fact]
+		public void ExtractIconUsesTheIcoTheFolderOrTheApplicationIcon()
+		{
+			string strDir = Path.Combine(Path.GetTempPath(), "libtests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(strDir);
+			try
+			{
+				string strIco = Path.Combine(strDir, "warn.ico");
+				using (FileStream fs = File.Create(strIco))
+					SystemIcons.Warning.Save(fs);
+				string strBad = Path.Combine(strDir, "bad.ico");
+				File.WriteAllText(strBad, "not an icon");
+				string strTxt = Path.Combine(strDir, "readme.txt");
+				File.WriteAllText(strTxt, "");
+
+				Assert.Equal(SystemIcons.Warning.Size, Shell32.ExtractIcon(strIco).Size);
+				Icon folder = Shell32.ExtractIcon(strDir);
+				Assert.NotSame(SystemIcons.Application, folder);
+				Assert.Equal(new Size(16, 16), folder.Size);
+				Assert.Same(SystemIcons.Application, Shell32.ExtractIcon(strTxt));
+				Assert.Same(SystemIcons.Application, Shell32.ExtractIcon(strBad));
+				Assert.Same(SystemIcons.Application, Shell32.ExtractIcon(Path.Combine(strDir, "none.lnk")));
+
+				Assert.Equal(new Size(16, 16), Shell32.ExtractIcon(strTxt, IconSize.Small).Size);
+				Assert.Equal(new Size(32, 32), Shell32.ExtractIcon(strIco, IconSize.Large).Size);
+			}
+			finally
+			{
+				Directory.Delete(strDir, true);
+			}
+		}
+	}
+}
