@@ -24,7 +24,7 @@ namespace QuaviLor.Dashboard.QuickLaunch
 		#region Variable Declarations
 
 		//Bitmap for default quicklaunch folder icon
-		private Bitmap bmpDefaultFolder = new Bitmap(Application.StartupPath + "\\Images\\defaultfolder.gif");
+		private Bitmap bmpDefaultFolder = new Bitmap(Path.Combine(Application.StartupPath, "Images/defaultfolder.gif"));
 
 		//Declare the prefs object
 		QuickLaunchPrefs pcPrefs = new QuickLaunchPrefs();
@@ -143,6 +143,8 @@ namespace QuaviLor.Dashboard.QuickLaunch
 			}
 			//Import stored preferences
 			QuickLaunchPrefsSerializer.Deserialize(ref pcPrefs);
+			if(pcPrefs.Exceptions == null)
+				pcPrefs.InitializeExceptions();
 			//Add explorer shortcuts - checking first to see if it exists already
 			try
 			{
@@ -152,9 +154,7 @@ namespace QuaviLor.Dashboard.QuickLaunch
 				{
 					if(!pcPrefs.FindShortcut(Path.GetFileNameWithoutExtension(strKey)))//If it doesn't exist already
 					{
-						// Exceptions is a name list the user has excluded. If the element is
-						// missing from the XML, Exceptions is null and the NullReferenceException
-						// stops the whole loop.
+						// Exceptions is a name list the user has excluded.
 						if(!pcPrefs.Exceptions.FindException(Path.GetFileNameWithoutExtension(strKey)))//We can't have an exception for it, either
 						{
 							ShortCutClass sWrite = new ShortCutClass();
@@ -525,13 +525,12 @@ namespace QuaviLor.Dashboard.QuickLaunch
 		//MAIN: When a Shortcut is Dropped on it...
 		private void QuickLaunchControl_DragDrop(object sender, DragEventArgs e)
 		{
-			// "FileNameW" is the Unicode file list that Explorer offers; other drag data is
-			// ignored.
-			if(e.Data.GetDataPresent("FileNameW"))
+			// Only a dropped file list is taken; other drag data is ignored.
+			if(e.Data.GetDataPresent(DataFormats.FileDrop))
 			{
 				//Automatically create new shortcuts!
 				string[] strFiles = new string[0];
-				strFiles = (string[]) e.Data.GetData("FileNameW");
+				strFiles = (string[]) e.Data.GetData(DataFormats.FileDrop);
 
 				try
 				{
