@@ -112,7 +112,7 @@ namespace QuaviLor.Dashboard.Installer
                 return;
             }
 
-            if(p.NumberOfFiles==0)
+            if(p.NumberOfFiles<=0)
                 MessageBox.Show("There are no files in that installation package. There is nothing to install.","Nothing to install",MessageBoxButtons.OK,MessageBoxIcon.Information);
                 
             else
@@ -154,14 +154,15 @@ namespace QuaviLor.Dashboard.Installer
 
                 if(bReboot)
                 {
-                    Process[] atDLs = Process.GetProcessesByName("dbstart");
-
-                    if(atDLs!=null && atDLs.Length>0)
+                    // The running bar is found by its window: under Mono another process's name is
+                    // its runtime's, so a search for "dbstart" finds only this installer.
+                    if(lHandle!=0)
                     {
                         bOverwrite = true;
                         MessageBox.Show("The component you are attempting to install is currently in use. Dashboard must restart to install this component.","Restart Required", MessageBoxButtons.OK,MessageBoxIcon.Information);
                         SendMessage(Convert.ToInt32(lHandle), 1025,0,0);
-                        atDLs[0].WaitForExit();
+                        while(FindWindow(null, "Codename: Dashboard")!=0)
+                            System.Threading.Thread.Sleep(100);
                     }
                 }
 
@@ -182,7 +183,8 @@ namespace QuaviLor.Dashboard.Installer
                             MessageBox.Show("The component you are attempting to install is currently in use. Dashboard must restart to install this component.","Restart Required", MessageBoxButtons.OK,MessageBoxIcon.Information);
                             Process[] atDLs = Process.GetProcessesByName("dbstart");
                             SendMessage(Convert.ToInt32(lHandle), 1025,0,0);
-                            atDLs[0].WaitForExit();
+                            if(atDLs.Length>0)
+                                atDLs[0].WaitForExit();
                             try
                             {
                                 p.SaveFile(sPath + @"\Downloaded Components\" + FileToRead, i);
@@ -206,7 +208,8 @@ namespace QuaviLor.Dashboard.Installer
                             MessageBox.Show("The component you are attempting to install is currently in use. Dashboard must restart to install this component.","Restart Required", MessageBoxButtons.OK,MessageBoxIcon.Information);
                             Process[] atDLs = Process.GetProcessesByName("dbstart");
                             SendMessage(Convert.ToInt32(lHandle), 1025,0,0);
-                            atDLs[0].WaitForExit();
+                            if(atDLs.Length>0)
+                                atDLs[0].WaitForExit();
                             try
                             {
                                 p.SaveFile(sPath + @"\Images\" + FileToRead, i);
@@ -222,7 +225,7 @@ namespace QuaviLor.Dashboard.Installer
                 if(bOverwrite)
                 {
                     Process restart = new Process();
-                    ProcessStartInfo ps = new ProcessStartInfo(sPath + @"\dbstart.exe");
+                    ProcessStartInfo ps = new ProcessStartInfo(sPath + "/dbstart.exe");
                     restart.StartInfo = ps;
                     restart.Start();
                     restart.WaitForInputIdle();

@@ -12,7 +12,7 @@ namespace QuaviLor.Dashboard.Installer
         {
             FirstRunForm f = new FirstRunForm();
             f.ShowDialog();
-            System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + @"\dbstart.exe","1500");
+            System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + "/dbstart.exe","1500");
             Application.Exit();
         }
 
