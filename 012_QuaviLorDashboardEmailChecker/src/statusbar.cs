@@ -372,9 +372,9 @@ namespace QuaviLor.Dashboard.EmailChecker
 			DisposeSummary();
 			DisposeMessages();
 
-			// Any earlier receivedmail.xml in the prefs folder is removed before a new download.
-			if(System.IO.File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Dashboard\\ComponentPrefs\\Email Checker\\receivedmail.xml"))
-				System.IO.File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Dashboard\\ComponentPrefs\\Email Checker\\receivedmail.xml");
+			// Any earlier receivedmail.xml in the temp folder is removed before a new download.
+			if(System.IO.File.Exists(System.IO.Path.GetTempPath() + "\\ProspectReceive\\receivedmail.xml"))
+				System.IO.File.Delete(System.IO.Path.GetTempPath() + "\\ProspectReceive\\receivedmail.xml");
 
 			label2.Text = "Checking...";
 			// Detached while receiving. ChangeNotifyLabelText reattaches it once the list is
