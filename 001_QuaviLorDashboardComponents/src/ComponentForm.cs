@@ -118,6 +118,7 @@ namespace QuaviLor.Dashboard.Components
 			this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
 			this.Text = "ComponentPrefsForm";
 			this.Resize += new System.EventHandler(this.ComponentForm_Resize);
+			this.Load += new System.EventHandler(this.ComponentForm_Resize);
 			this.Paint += new System.Windows.Forms.PaintEventHandler(this.ComponentForm_Paint);
 
 		}
@@ -167,6 +168,13 @@ namespace QuaviLor.Dashboard.Components
 			this.Close();
 		}
 
+
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			// Auto-scaling on load moves the close button with the other controls; put it back.
+			ComponentForm_Resize(this, e);
+		}
 
 		private void ComponentForm_Resize(object sender, System.EventArgs e)
 		{

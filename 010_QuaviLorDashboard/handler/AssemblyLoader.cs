@@ -22,12 +22,26 @@ namespace QuaviLor.Dashboard
 		public bool GetAssemblyInformation(string strFile, ref string strName, ref string strDesc)
 		{
 			bool bValid = false;
-			string strDll = "", strEmail = "", strUrl = "";
-			Bitmap bmp = null;
-			Icon ico = null;
-			Type tComponent = Inspect(strFile, ref bValid, ref strName, ref strDll, ref strEmail, ref strUrl, ref bmp, ref ico);
+			Type tComponent = Inspect(strFile, ref bValid, ref strName);
 			if (tComponent != null)
 				strDesc = tComponent.FullName;
+			return bValid;
+		}
+
+		/// <summary>
+		/// Returns whether the DLL holds a component; fills in its title, its class's name, its
+		/// assembly's version and whether it allows multiple copies.
+		/// </summary>
+		public bool GetAssemblyInformation(string strFile, ref string strTitle, ref string strClass, ref string strVersion, ref bool bMultiple)
+		{
+			bool bValid = false;
+			Type tComponent = Inspect(strFile, ref bValid, ref strTitle);
+			if (tComponent != null)
+			{
+				strClass = tComponent.Name;
+				strVersion = tComponent.Assembly.GetName().Version.ToString();
+				bMultiple = tComponent.IsDefined(typeof(AllowMultipleAttribute), false);
+			}
 			return bValid;
 		}
 
@@ -39,6 +53,14 @@ namespace QuaviLor.Dashboard
 			ref string strEmail, ref string strUrl, ref Bitmap bmp, ref Icon ico)
 		{
 			Inspect(strFile, ref bValid, ref strTitle, ref strDll, ref strEmail, ref strUrl, ref bmp, ref ico);
+		}
+
+		private Type Inspect(string strFile, ref bool bValid, ref string strTitle)
+		{
+			string strDll = "", strEmail = "", strUrl = "";
+			Bitmap bmp = null;
+			Icon ico = null;
+			return Inspect(strFile, ref bValid, ref strTitle, ref strDll, ref strEmail, ref strUrl, ref bmp, ref ico);
 		}
 
 		private Type Inspect(string strFile, ref bool bValid, ref string strTitle, ref string strDll,

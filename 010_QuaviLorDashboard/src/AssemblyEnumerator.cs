@@ -89,6 +89,16 @@ namespace QuaviLor.Dashboard
 				bValid = false;
 
 				loader.GetAssemblyInformation(strAsm, ref bValid, ref strTitle, ref strDll, ref strEmail, ref strUrl, ref bmp, ref ico);
+				// The loader's images live in newDomain: copy them here before it is unloaded.
+				if (bmp != null)
+					bmp = new Bitmap(bmp);
+				if (ico != null)
+				{
+					MemoryStream msIcon = new MemoryStream();
+					ico.Save(msIcon);
+					msIcon.Position = 0;
+					ico = new Icon(msIcon);
+				}
 				tmpAppArray.Add(new AssemblyObject(strAsm, strTitle, strEmail, strUrl, bmp, ico));
 			}
 

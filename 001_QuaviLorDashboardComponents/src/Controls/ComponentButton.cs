@@ -31,8 +31,8 @@ namespace QuaviLor.Dashboard.Components.Controls
 				bmpImages = value;
 				if (value != null && value.Length > 0 && value[0] != null)
 				{
-					if (Width == 0) Width = value[0].Width;
-					if (Height == 0) Height = value[0].Height;
+					if (Width <= 1) Width = value[0].Width;
+					if (Height <= 1) Height = value[0].Height;
 				}
 				Invalidate();
 			}

@@ -30,6 +30,8 @@ namespace QuaviLor.Dashboard.UI
 		StringCollection		slNewComponents = new StringCollection();
 		public StringCollection	NewComponents	{get {return slNewComponents;}}
 
+		PleaseWaitForm			pw;
+
 		#region Form Member Variables
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.ListView listView1;
@@ -165,6 +167,13 @@ namespace QuaviLor.Dashboard.UI
 		{
 			listView1.Items.Clear();
 
+			// Produce the PleaseWaitForm and show it, here on the UI thread.
+			pw = new PleaseWaitForm();
+			pw.Show();
+			// Forces the wait form to paint now, because the thread goes straight into blocking
+			// file and load work.
+			pw.Refresh();
+
 			// Initialize and start the Enum thread that will handle assigning the assemblies in question
 			Thread m_InitializationThread = new Thread(new ThreadStart(this.InitializeAssembliesThread));
 			// Load returns at once and the list fills while the worker thread scans.
@@ -177,13 +186,6 @@ namespace QuaviLor.Dashboard.UI
 		/// </summary>
 		private void InitializeAssembliesThread() 
 		{			
-			// Produce the PleaseWaitForm and show it.
-			PleaseWaitForm		pw = new PleaseWaitForm();
-			pw.Show();
-			// Forces the wait form to paint now, because the thread goes straight into blocking
-			// file and load work.
-			pw.Refresh();
-			
 			// Now construct a new AppDomain so we can find out about 
 			// assemblies without loading them into our current domain.
 			AppDomainSetup		ads = new AppDomainSetup();
@@ -191,10 +193,9 @@ namespace QuaviLor.Dashboard.UI
 			ads.DisallowBindingRedirects = false;
 			ads.DisallowPublisherPolicy = false;
 			ads.LoaderOptimization = LoaderOptimization.NotSpecified;
-			// The downloaded folder is the domain's base, so dependencies of the scanned
-			// assemblies are probed there.
-			ads.ApplicationBase = Application.StartupPath + "\\Downloaded Components";
+			ads.ApplicationBase = Application.StartupPath;
 			AppDomain	EnumDomain = AppDomain.CreateDomain("componentsAvail", null, ads); 
+			AssemblyLoader	loader = (AssemblyLoader)EnumDomain.CreateInstanceAndUnwrap("handler", "QuaviLor.Dashboard.AssemblyLoader");
 			
 			// Append the extra files we can load into the same array.
 			string[]	sFiles = Directory.GetFiles(Application.StartupPath + "\\Downloaded Components", "*.dll" );
@@ -265,105 +266,39 @@ namespace QuaviLor.Dashboard.UI
 				} 
 				else 
 				{
-					// Load the assembly without actually loading it into our
-					// Application domain. Do this by creating a new ASsemblyName
-					// and specifying the CodeBase property.
-					AssemblyName	toLoad = new AssemblyName();
-					toLoad.CodeBase = "file:///" + sFile;
-					toLoad.Name = Path.GetFileNameWithoutExtension(sFile);
-					toLoad.Flags = AssemblyNameFlags.Retargetable;
-				
-					Assembly	lAssembly;
-					
-					try 
-					{
-						lAssembly = EnumDomain.Load(toLoad);
-					}
-					catch (BadImageFormatException)
-					{
-						// This happens if a DLL is somehow broken. Just 
-						// ignore, and move on.
+					// Ask the loader in EnumDomain about the assembly, so it is never
+					// loaded into our own Application domain.
+					bool				bMultiple = false;
+					string				strTitle = "";
+					string				strClass = "";
+					string				strVersion = "";
+
+					if (!loader.GetAssemblyInformation(Path.GetFileName(sFile), ref strTitle, ref strClass, ref strVersion, ref bMultiple))
 						continue;
-					} 
-					catch (FileLoadException)
-					{
-						continue;
-					}
-					catch (ReflectionTypeLoadException)
-					{
-						continue;
-					}
-				
-					// Go through, looking for a type with the attribute titles
-					Type[]		lTypes = lAssembly.GetTypes();
-					if (lTypes == null)
-						continue;
-				
-					foreach (Type lType in lTypes)
-					{
-						bool		bHasInterface = false;
-						Type[]	lTypeInterfaces = lType.GetInterfaces();
-					
-						if (lTypeInterfaces == null)
-							continue;
-					
-						foreach (Type lInterface in lTypeInterfaces)
-						{
-							// Interfaces are matched by full name rather than by type identity, so
-							// either of the two listed interface names is accepted from any
-							// assembly.
-							if ((lInterface.FullName == "QuaviLor.Dashboard.Components.IComponentInterface") ||
-								(lInterface.FullName == "QuaviLor.Dashboard.Components.IComponentInterface_1_1_518_942"))
-							{
-								// Generate a ListViewItem to use
-								bool				bMultiple = false;
-								string				strTitle = "";
-								object[]			lAttributes = lType.GetCustomAttributes(false);
-						
-								if (lAttributes != null) 
-								{
-									foreach (object lObject in lAttributes)
-									{
-										if (lObject is ComponentTitleAttribute)
-											strTitle = ((ComponentTitleAttribute)lObject).Value;
-										if (lObject is AllowMultipleAttribute)
-											bMultiple = true;
-									}
-								}
-							
-								// If the title is empty, then just use the plain type's name
-								if (strTitle == "")
-									strTitle = Path.GetExtension(lType.FullName);
-							
-								ListViewItem		newItem = new ListViewItem();
-							
-								newItem.Text = strTitle;
-								newItem.SubItems.Add(Path.GetFileName(sFile));				
-								newItem.SubItems.Add(lAssembly.GetName().Version.ToString());				
-					
-								if (bMultiple == true)
-									newItem.SubItems.Add("Yes");
-					
-								newItem.Tag = sFile;
-							
-								AddListItemDelegate			addItemDelegate = new AddListItemDelegate(this.AddListItem);
-								object[] args = {newItem};	
-								this.Invoke(addItemDelegate, args);
-							
-								bHasInterface = true;
-								// Only the first matching type in an assembly is listed, so each
-								// DLL gives at most one row.
-								break;
-							}
-						}
-						if (bHasInterface == true)
-							break;
-					}
+
+					// If the title is empty, then just use the plain type's name
+					if (strTitle == "")
+						strTitle = strClass;
+
+					ListViewItem		newItem = new ListViewItem();
+
+					newItem.Text = strTitle;
+					newItem.SubItems.Add(Path.GetFileName(sFile));				
+					newItem.SubItems.Add(strVersion);				
+
+					if (bMultiple == true)
+						newItem.SubItems.Add("Yes");
+
+					newItem.Tag = sFile;
+
+					AddListItemDelegate			addItemDelegate = new AddListItemDelegate(this.AddListItem);
+					object[] args = {newItem};	
+					this.Invoke(addItemDelegate, args);
 				}
 			}
 			AppDomain.Unload(EnumDomain);
 			
-			pw.Close();
+			this.Invoke(new MethodInvoker(pw.Close));
 		}
 		#endregion
 
