@@ -432,9 +432,9 @@ namespace DorviVio.Dashboard.MediaPlayer
 
         //Check to see if the item already exists, if it does then DONT ADD.
         bool blnAdd = true;
-        // An entry counts as a duplicate when its name equals the chosen path.
+        // An entry counts as a duplicate when its name equals the chosen file's.
         for (int ictr = 0; ictr < p.count; ictr++)
-          if (p[ictr].name == filename) 
+          if (p[ictr].name == media.name) 
           { 
             blnAdd = false; 
             break; 

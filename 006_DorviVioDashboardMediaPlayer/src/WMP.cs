@@ -195,7 +195,7 @@ namespace DorviVio.Dashboard.MediaPlayer
 			this.openFileDialog1 = new System.Windows.Forms.OpenFileDialog();
 			this.tbVolume = new System.Windows.Forms.TrackBar();
 			this.imageList1 = new System.Windows.Forms.ImageList(this.components);
-			this.WMPBar = new ProgressBar();
+			this.WMPBar = new ProgressBar(wmp);
 			((System.ComponentModel.ISupportInitialize)(this.tbVolume)).BeginInit();
 			this.SuspendLayout();
 			// 
@@ -380,6 +380,7 @@ namespace DorviVio.Dashboard.MediaPlayer
 			this.WMPBar.Size = new System.Drawing.Size(112, 11);
 			this.WMPBar.TabIndex = 20;
 			this.WMPBar.Value = 0;
+			this.WMPBar.MouseUp += new System.Windows.Forms.MouseEventHandler(this.WMPBar_MouseUp);
 			// 
 			// WMP
 			// 
@@ -691,10 +692,10 @@ namespace DorviVio.Dashboard.MediaPlayer
 
 		private void WMP_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
 		{
-			if (e.Data.GetDataPresent("FileNameW"))
+			if (e.Data.GetDataPresent(DataFormats.FileDrop))
 			{
 				// Only the first dropped file is used; any others are ignored.
-				String dmp = ((String[])e.Data.GetData("FileNameW")) [0];
+				String dmp = ((String[])e.Data.GetData(DataFormats.FileDrop)) [0];
 			
 				String dmpType = System.IO.Path.GetExtension(dmp).ToLower();
 				// The extension is lowercased first, so matching is case-insensitive.
