@@ -118,7 +118,6 @@ namespace QuaviLor.Dashboard.Components
 			this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
 			this.Text = "ComponentPrefsForm";
 			this.Resize += new System.EventHandler(this.ComponentForm_Resize);
-			this.Load += new System.EventHandler(this.ComponentForm_Resize);
 			this.Paint += new System.Windows.Forms.PaintEventHandler(this.ComponentForm_Paint);
 
 		}

@@ -128,7 +128,7 @@ namespace Belravan.Dashboard.Searcher
 			Bitmap	imgR = null;
 			try
 			{
-				imgR = new Bitmap(Application.StartupPath + "\\Images\\SearcherButtons.png");
+				imgR = new Bitmap(Application.StartupPath + "/Images/SearcherButtons.png");
 				
 				// The image file holds three 20x20 frames side by side. Each is cloned out so the
 				// source bitmap can be disposed.

@@ -26,8 +26,8 @@ namespace QuaviLor.Dashboard.Notepad
 		/// Both bitmaps are loaded when the control is constructed, so a missing Images folder
 		/// fails construction. tab.gif marks the selected tab and tab_uns.gif the others.
 		/// </summary>
-		private Bitmap bmpTabImage = new Bitmap(Application.StartupPath + "\\Images\\tab.gif");
-		private Bitmap bmpTabImage2 = new Bitmap(Application.StartupPath + "\\Images\\tab_uns.gif");
+		private Bitmap bmpTabImage = new Bitmap(Application.StartupPath + "/Images/tab.gif");
+		private Bitmap bmpTabImage2 = new Bitmap(Application.StartupPath + "/Images/tab_uns.gif");
 
 		private NotepadPrefs pcPrefs = new NotepadPrefs();
 
@@ -276,7 +276,7 @@ namespace QuaviLor.Dashboard.Notepad
 		private void TabImageMouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			if ((int) e.Button == (int) MouseButtons.Right)
-				this.thisComponentMenu.Show(this, new Point(e.X, e.Y));
+				this.thisComponentMenu.Show((Control)sender, new Point(e.X, e.Y));
 		}
 		
 		private void OpenNoteInEditor(object sender, System.EventArgs e)
