@@ -122,7 +122,7 @@ namespace QuaviLor.Dashboard
 				string strDulPath = "";
 
 				if (Path.GetExtension(ifList[t].DLLName) == ".dll")
-					strPath = Application.StartupPath + "\\Downloaded Components\\" + ifList[t].DLLName;
+					strPath = Application.StartupPath + "/Downloaded Components/" + ifList[t].DLLName;
 
 				else if (Path.GetExtension(ifList[t].DLLName) == ".dul")
 				{

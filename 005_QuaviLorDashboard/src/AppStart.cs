@@ -17,7 +17,7 @@ namespace QuaviLor.Dashboard
 		static void Main(string[] args)
 		{
 			bool doInstall = false; //it must not install default Dashboard componentset, by default
-			String commonDir = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\Dashboard";
+			String commonDir = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Dashboard";
 			String prefsFile = commonDir + @"\prefs.xml";
 			string compPrefDir = commonDir + @"\ComponentPrefs";
 			string dulDir = commonDir + @"\DulComponents";
@@ -105,7 +105,7 @@ namespace QuaviLor.Dashboard
 
 		private static void mainTimer_Elapsed(object sender, ElapsedEventArgs e)
 		{
-			System.Diagnostics.Process procTime = System.Diagnostics.Process.Start(Application.StartupPath + "\\dbstart.exe");
+			System.Diagnostics.Process procTime = System.Diagnostics.Process.Start(Application.StartupPath + "/dbstart.exe");
 			Application.Exit();
 		}
 
@@ -126,7 +126,7 @@ namespace QuaviLor.Dashboard
 			domSet.ShadowCopyDirectories = Application.StartupPath + ";" + Application.StartupPath + "\\Downloaded Components";
 
 			AppDomain newDomain = AppDomain.CreateDomain("Dashboard_1_2", (Evidence)null, domSet);
-			newDomain.ExecuteAssembly(Application.StartupPath + "\\dashboard.exe", (Evidence)null, args);
+			newDomain.ExecuteAssembly(Application.StartupPath + "/dashboard.exe", (Evidence)null, args);
 		}
 	}
 }

@@ -11,6 +11,7 @@ using Xunit;
 
 namespace Dashboard.Tests.Email
 {
+	using Bar = Dashboard.Tests.Search.Bar;
 	public class EmailCheckerTests : IDisposable
 	{
 		static readonly string strPrefs = Path.Combine(Bar.PrefsDir, "Email Checker 3.xml");

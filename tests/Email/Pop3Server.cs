@@ -6,6 +6,7 @@ using Dashboard.Tests.Search;
 
 namespace Dashboard.Tests.Email
 {
+	using Bar = Dashboard.Tests.Search.Bar;
 	/// <summary>
 	/// The POP3 stand-in on 127.0.0.1:18111 over a fresh mail folder: mailbox "ann" (password
 	/// "secret") with two messages and mailbox "bob" (password "right") with none.

@@ -12,6 +12,7 @@ using Xunit;
 
 namespace Dashboard.Tests.QuickLaunch
 {
+	using Bar = Dashboard.Tests.Search.Bar;
 	/// <summary>
 	/// Drives the real control on the Quick Launch folder and the prefs file under the test's
 	/// ApplicationData (test.sh points HOME at a temporary folder).

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Dashboard.Tests.QuickLaunch
 {
+	using Bar = Dashboard.Tests.Search.Bar;
 	public class QuickLaunchPrefsTests
 	{
 		public QuickLaunchPrefsTests()

@@ -6,6 +6,7 @@ using QuaviLor.Dashboard.QuickLaunch;
 
 namespace Dashboard.Tests.QuickLaunch
 {
+	using Bar = Dashboard.Tests.Search.Bar;
 	/// <summary>
 	/// Everything that names a QuickLaunch type outside a test body: xunit reads the signatures of
 	/// a public test class before Bar can resolve Downloaded Components.

@@ -139,7 +139,7 @@ namespace QuaviLor.Dashboard.UI
 					if(m.LParam.ToInt32() == 1)
 					{
 						MessageBox.Show("Dashboard must restart to complete installation of this component. Click OK to restart Dashboard.", "Restart Required", MessageBoxButtons.OK, MessageBoxIcon.Information);
-						System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + "\\dbstart.exe", "1500");
+						System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + "/dbstart.exe", "1500");
 						this.Close();
 						return;
 					}
@@ -151,7 +151,7 @@ namespace QuaviLor.Dashboard.UI
 						// unpinned feature list in the saved preferences, so the updater must
 						// append it there before posting this message. An empty list would make
 						// the index -1 and throw.
-						QuaviLor.Dashboard.AssemblyIgnoreLoad newComponent = outerComponentContainer1.LoadSingleComponent(System.Windows.Forms.Application.StartupPath + @"\Downloaded Components\" + prefs.igNonePin.ifFeature[prefs.igNonePin.ifFeature.Length-1].DLLName);
+						QuaviLor.Dashboard.AssemblyIgnoreLoad newComponent = outerComponentContainer1.LoadSingleComponent(System.Windows.Forms.Application.StartupPath + "/Downloaded Components/" + prefs.igNonePin.ifFeature[prefs.igNonePin.ifFeature.Length-1].DLLName);
 						// A null result means the component loaded; anything else is treated as a
 						// load failure and only raises the balloon, so the load-failure dialog
 						// shows whatever alIgnoredComponents held from startup.
@@ -170,7 +170,14 @@ namespace QuaviLor.Dashboard.UI
 					}
 					break;
 				case 1025: //request to exit the application
-					this.Close();
+					// Mono sends 1025 as its own mouse-enter message too, always followed at once by
+					// a mouse move (512): the exit waits for the messages already queued and is
+					// dropped when such a move comes first.
+					bExitRequested = true;
+					BeginInvoke(new MethodInvoker(ExitRequested));
+					break;
+				case 512: //WM_MOUSEMOVE
+					bExitRequested = false;
 					break;
 				// Display and setting changes can alter the screen size or work area, so the bar
 				// is redocked or resized and repainted.
@@ -186,6 +193,13 @@ namespace QuaviLor.Dashboard.UI
 			base.WndProc (ref m);
 		}
 
+
+		private bool bExitRequested = false;
+		private void ExitRequested()
+		{
+			if(bExitRequested)
+				this.Close();
+		}
 
 		#region Stupid Power/Shutdown Stuff
 		private void DoExitWin(int flg)
@@ -928,7 +942,7 @@ namespace QuaviLor.Dashboard.UI
 		{
 			// Restart launches dbstart.exe with the same argument the updater path uses, then
 			// closes this instance.
-			System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + "\\dbstart.exe", "1500");
+			System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + "/dbstart.exe", "1500");
 			this.Close();
 		}
 
