@@ -14,6 +14,12 @@ namespace AppBars
 		private Size szIdeal;
 		private AppBarDockStyle dsEdge;
 
+		// A bar has no frame: its whole width is the client area.
+		public AppBar()
+		{
+			FormBorderStyle = FormBorderStyle.None;
+		}
+
 		public void RegisterAppBar(IntPtr hWnd)
 		{
 			hAppBar = hWnd;

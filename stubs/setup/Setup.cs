@@ -1,5 +1,6 @@
 // Stand-in for the Windows installer: writes the registry values Dashboard reads. FirstRun and
 // the Run key are made only when missing; Path always names this program's folder, the install.
+// It also makes the user's Quick Launch folder, which Windows always has.
 using System;
 using System.IO;
 using Microsoft.Win32;
@@ -20,6 +21,8 @@ namespace setup
 			rkMachine.Close();
 
 			Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run").Close();
+			Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+				"Microsoft/Internet Explorer/Quick Launch"));
 		}
 	}
 }

@@ -18,9 +18,7 @@ namespace QuaviLor.Dashboard.Components.Controls
 
 		public ComponentButton()
 		{
-			SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint |
-				ControlStyles.DoubleBuffer | ControlStyles.SupportsTransparentBackColor, true);
-			BackColor = Color.Transparent;
+			SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint, true);
 		}
 
 		public Bitmap[] Images

@@ -140,6 +140,8 @@ namespace QuaviLor.Dashboard.UI
 					{
 						MessageBox.Show("Dashboard must restart to complete installation of this component. Click OK to restart Dashboard.", "Restart Required", MessageBoxButtons.OK, MessageBoxIcon.Information);
 						System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + "/dbstart.exe", "1500");
+						// Mono ignores Close on a form that an open modal window (Add/Remove) has disabled.
+						this.Enabled = true;
 						this.Close();
 						return;
 					}
