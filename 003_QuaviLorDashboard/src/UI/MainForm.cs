@@ -140,9 +140,13 @@ namespace QuaviLor.Dashboard.UI
 					{
 						MessageBox.Show("Dashboard must restart to complete installation of this component. Click OK to restart Dashboard.", "Restart Required", MessageBoxButtons.OK, MessageBoxIcon.Information);
 						System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + "/dbstart.exe", "1500");
-						// Mono ignores Close on a form that an open modal window (Add/Remove) has disabled.
+						// Mono ignores Close on a form that an open modal window (Add/Remove) has
+						// disabled, and then leaves this instance's message loop running behind it.
+						bool bUnderModal = !this.Enabled;
 						this.Enabled = true;
 						this.Close();
+						if(bUnderModal)
+							Environment.Exit(0);
 						return;
 					}
 					else //then the updater posted a message telling us to check for new components
