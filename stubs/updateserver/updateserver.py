@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
-# Stand-in for the Dashboard update server named by prefs UpdateServer. It serves a folder of
+# Stand-in for the Dashboard update server named by prefs UpdateServer. It looks at a folder of
 # release packages named Dashboard-<version>.<ext>; GET /version answers the newest version found
-# there as plain text (404 when the folder holds none), GET /<file> sends that package.
+# there as plain text (404 when the folder holds none).
 # Usage: python3 updateserver.py [releases-folder] [port]   (127.0.0.1, port 18081 by default)
 import os, re, sys
 from http.server import HTTPServer, BaseHTTPRequestHandler
@@ -22,13 +22,9 @@ def newest():
 class Handler(BaseHTTPRequestHandler):
     def do_GET(self):
         path = self.path.split("?")[0].strip("/")
-        if path == "version":
-            body = (newest() or "").encode()
-        else:
-            file = os.path.join(FOLDER, os.path.basename(path))
-            body = open(file, "rb").read() if path and os.path.isfile(file) else b""
+        body = (newest() or "").encode() if path == "version" else b""
         self.send_response(200 if body else 404)
-        self.send_header("Content-Type", "text/plain" if path == "version" else "application/octet-stream")
+        self.send_header("Content-Type", "text/plain")
         self.send_header("Content-Length", str(len(body)))
         self.end_headers()
         self.wfile.write(body)

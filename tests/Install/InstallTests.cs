@@ -128,7 +128,7 @@ namespace Dashboard.Tests.Install
 				using (Answer(DialogResult.OK, DialogResult.OK, DialogResult.OK))
 					ComponentInstall.InstallFromInternet("pims://127.0.0.1:" + nPort + "/p.pimsxml");
 			}
-			finally { server.Kill(); }
+			finally { server.Kill(); server.WaitForExit(); }
 
 			Assert.Equal(new[] { "Install Dashboard Component", "Greeter/Me", "Install Done" }, lSeen);
 			Assert.True(File.Exists(Dll));
@@ -150,7 +150,7 @@ namespace Dashboard.Tests.Install
 				dl.Filename = strSaved;
 				dl.ShowDialog();
 			}
-			finally { server.Kill(); }
+			finally { server.Kill(); server.WaitForExit(); }
 
 			Assert.Equal(bFound ? File.ReadAllBytes(strPackage) : new byte[0], File.ReadAllBytes(strSaved));
 			Assert.False(File.Exists(Dll));

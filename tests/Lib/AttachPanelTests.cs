@@ -11,8 +11,8 @@ using Xunit;
 namespace Dashboard.Tests.Lib
 {
 	/// <summary>
-	/// AttachPanel laying out its links, each link's Open/Save/Delete menu, and the icons
-	/// Shell32.ExtractIcon gives without a shell.
+	/// AttachPanel laying out its links, each link's Open/Save/Delete menu, the icons
+	/// Shell32.ExtractIcon gives without a shell, and Shell32's file operations.
 	/// </summary>
 	public class AttachPanelTests
 	{
@@ -98,6 +98,35 @@ namespace Dashboard.Tests.Lib
 
 				Assert.Equal(new Size(16, 16), Shell32.ExtractIcon(strTxt, IconSize.Small).Size);
 				Assert.Equal(new Size(32, 32), Shell32.ExtractIcon(strIco, IconSize.Large).Size);
+			}
+			finally
+			{
+				Directory.Delete(strDir, true);
+			}
+		}
+
+		[Fact]
+		public void FileOperationsCopyMoveAndDeleteFiles()
+		{
+			string strDir = Path.Combine(Path.GetTempPath(), "libtests-" + Guid.NewGuid().ToString("N"));
+			string strTo = Path.Combine(strDir, "to");
+			Directory.CreateDirectory(strTo);
+			try
+			{
+				// One file a call: Mono's StringToHGlobalAnsi ends a list at its first null.
+				string strA = Path.Combine(strDir, "a.txt"), strB = Path.Combine(strDir, "b.txt");
+				File.WriteAllText(strA, "first");
+				File.WriteAllText(strB, "second");
+
+				Assert.True(Shell32.CopyFiles(IntPtr.Zero, new string[] { strB }, strTo));
+				Assert.Equal("second", File.ReadAllText(Path.Combine(strTo, "b.txt")));
+				Assert.True(File.Exists(strB));
+				Assert.True(Shell32.MoveFiles(IntPtr.Zero, new string[] { strA }, Path.Combine(strTo, "moved.txt")));
+				Assert.False(File.Exists(strA));
+				Assert.Equal("first", File.ReadAllText(Path.Combine(strTo, "moved.txt")));
+				Assert.True(Shell32.DeleteFiles(IntPtr.Zero, new string[] { strB }));
+				Assert.False(File.Exists(strB));
+				Assert.False(Shell32.DeleteFiles(IntPtr.Zero, new string[] { strB }));
 			}
 			finally
 			{
