@@ -89,11 +89,7 @@ namespace Dashboard.Tests.AddRemove
 		/// <summary>Runs the message loop until the condition holds (at most 10 s).</summary>
 		public static void Until(Func<bool> fDone)
 		{
-			for (int n = 0; n < 500 && !fDone(); n++)
-			{
-				Application.DoEvents();
-				Thread.Sleep(20);
-			}
+			Dashboard.Tests.Bar.Rig.Pump(fDone, 10000);
 			Assert.True(fDone());
 		}
 

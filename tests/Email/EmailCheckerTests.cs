@@ -85,15 +85,6 @@ namespace Dashboard.Tests.Email
 			typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(l, new object[] { new LinkLabelLinkClickedEventArgs(null) });
 		}
 
-		static void Pump(Func<bool> done)
-		{
-			for (int n = 0; n < 1000 && !done(); n++)
-			{
-				Application.DoEvents();
-				System.Threading.Thread.Sleep(20);
-			}
-		}
-
 		[Fact]
 		public void InstallingAsksForTheFirstAccountAndTheCountListsSubjectsThatOpenTheMessage()
 		{
@@ -164,10 +155,10 @@ namespace Dashboard.Tests.Email
 				Bar.Raise(f, "Click", EventArgs.Empty);
 			};
 			t.Start();
-			Pump(() => alerts.Count == 1);
+			Dashboard.Tests.Bar.Rig.Pump(() => alerts.Count == 1, 20000);
 			Assert.True(File.Exists(strSound));
 			pop3.Drop("003", "cy@mail.example", "ann@mail.example", "New", "body");
-			Pump(() => alerts.Count == 2 && c.Controls["label2"].Text == "3 Messages");
+			Dashboard.Tests.Bar.Rig.Pump(() => alerts.Count == 2 && c.Controls["label2"].Text == "3 Messages", 20000);
 			t.Stop();
 			Assert.Equal(new[] { "You have 2 new messages.", "You have 1 new messages." }, alerts);
 			Assert.Equal("3 Messages", c.Controls["label2"].Text);
