@@ -50,8 +50,12 @@ public class CLASS : ComponentControl
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(PrefsFile));
 			strOldPrefs = File.Exists(PrefsFile) ? File.ReadAllText(PrefsFile) : null;
-			// The Run key Windows always has (the setup stand-in makes it for the program).
+			// What the setup stand-in gives a user: the Run key Windows always has, and the
+			// program's key after its first run.
 			Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run").Close();
+			RegistryKey rk = Registry.CurrentUser.CreateSubKey(@"Software\STOP Network Productions\Dashboard");
+			rk.SetValue("FirstRun", "false");
+			rk.Close();
 			Compile(A, "A", 100, "");
 			Compile(B, "B", 100, "");
 			Compile(T, "T", 100, "throw new InvalidOperationException(\"T will not load\");");
