@@ -228,15 +228,15 @@ namespace QuaviLor.Dashboard
 								switch (strPinLocation)
 								{
 									case "Top":
-										myPrefs.igTopPin.RemoveFeature(t);
+										myPrefs.igTopPin.RemoveFeature(ifList[t].DLLName);
 										break;
 
 									case "Bottom":
-										myPrefs.igBottomPin.RemoveFeature(t);
+										myPrefs.igBottomPin.RemoveFeature(ifList[t].DLLName);
 										break;
 
 									case "None":
-										myPrefs.igNonePin.RemoveFeature(t);
+										myPrefs.igNonePin.RemoveFeature(ifList[t].DLLName);
 										break;
 								}
 
@@ -690,6 +690,7 @@ namespace QuaviLor.Dashboard
 					((IComponentInterface)alComponents[t]).Dispose();
 
 					string strDependName = alComponents[t].GetType().Assembly.GetName().Name;
+					string strDLLName = ((IComponentInterface)alComponents[t]).MyFeature.DLLName;
 					alComponents.RemoveAt(t);
 
 					PrefsClass myPrefs = new PrefsClass();
@@ -698,23 +699,22 @@ namespace QuaviLor.Dashboard
 					switch (strPinLocation)
 					{
 						case "Top":
-							// t is the index the component had in alComponents just before
-							// removal, so the prefs entry removed is the one at that position in
-							// the pinned list.
-							myPrefs.igTopPin.RemoveFeature(t);
+							// By name: a component that failed to load keeps its prefs entry but
+							// has no panel, so the panel's index may point at another entry.
+							myPrefs.igTopPin.RemoveFeature(strDLLName);
 							break;
 
 						case "None":
-							myPrefs.igNonePin.RemoveFeature(t);
+							myPrefs.igNonePin.RemoveFeature(strDLLName);
 							break;
 
 						case "Bottom":
-							myPrefs.igBottomPin.RemoveFeature(t);
+							myPrefs.igBottomPin.RemoveFeature(strDLLName);
 							break;
 					}
 
-					// The dependency name is taken before RemoveAt, because alComponents[t] is a
-					// different object afterwards.
+					// The dependency and DLL names are taken before RemoveAt, because
+					// alComponents[t] is a different object afterwards.
 					myPrefs.dcDepends.RemoveDependenciesForComponent(strDependName);
 					PrefsSerializer.Serialize(ref myPrefs);
 
@@ -846,6 +846,7 @@ namespace QuaviLor.Dashboard
 		public void ResumeAutoHide()
 		{
 			IMainFormCred.CheckCredentials(Assembly.GetCallingAssembly(), Assembly.GetExecutingAssembly());
+			((MainForm)FindForm()).ResumeAutoHide();
 		}
 
 		public void ContainerMessage(string Message)
@@ -921,6 +922,7 @@ namespace QuaviLor.Dashboard
 		public void HaltAutoHide()
 		{
 			IMainFormCred.CheckCredentials(Assembly.GetCallingAssembly(), Assembly.GetExecutingAssembly());
+			((MainForm)FindForm()).HaltAutoHide();
 		}
 
 		public ComponentMessageResult RelayMessage(int nSender, int nTag, ComponentMessage message)

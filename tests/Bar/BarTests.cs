@@ -44,8 +44,8 @@ namespace Dashboard.Tests.Bar
 		[Fact]
 		public void StartStacksTheSavedPanelsDockedAndLeavesOutWhatFails()
 		{
-			PrefsClass prefs = Rig.Prefs(new string[] { Rig.Id + "Gone.dll" }, new string[] { Rig.A, Rig.B }, new string[0]);
-			prefs.igNonePin.ifFeature[1].Minimized = true;
+			PrefsClass prefs = Rig.Prefs(new string[0], new string[] { Rig.Id + "Gone.dll", Rig.A, Rig.B }, new string[0]);
+			prefs.igNonePin.ifFeature[2].Minimized = true;
 			PrefsSerializer.Serialize(ref prefs);
 			MainForm mf = Rig.Bar();
 			try
@@ -57,6 +57,10 @@ namespace Dashboard.Tests.Bar
 				Assert.Empty(Rig.Components(mf, "componentContainer1"));
 				Assert.Equal(Work.Right - 156, mf.Left);
 				Assert.Equal(Rig.Id + "Gone.dll", ((ArrayList)Rig.Get(mf, "alIgnoredComponents"))[0].ToString());
+
+				// The failed component keeps its prefs entry; removing a panel takes out its own.
+				Menu(b, "Remove this Component").PerformClick();
+				Assert.Equal(new string[] { Rig.Id + "Gone.dll", Rig.A }, Names(Rig.Saved().igNonePin.ifFeature));
 			}
 			finally { Done(mf); }
 		}
@@ -257,21 +261,41 @@ namespace Dashboard.Tests.Bar
 		}
 
 		[Fact]
+		public void AComponentsDialogHoldsOffAutoHideUntilItResumes()
+		{
+			PrefsClass prefs = Rig.Prefs(new string[0], new string[] { Rig.A }, new string[0]);
+			prefs.pnPrefs.AutoHide = true;
+			PrefsSerializer.Serialize(ref prefs);
+			MainForm mf = Rig.Bar();
+			try
+			{
+				((System.Windows.Forms.Timer)Rig.Get(mf, "timer1")).Interval = 200;
+				object a = Rig.Components(mf, "outerComponentContainer1")[0];
+				a.GetType().GetMethod("Hold").Invoke(a, new object[] { true });
+				Rig.Pump(() => !mf.Visible, 1000);
+				Assert.True(mf.Visible);
+				a.GetType().GetMethod("Hold").Invoke(a, new object[] { false });
+				Assert.True((bool)Rig.Get(mf, "bAutoHide"));
+			}
+			finally { Done(mf); }
+		}
+
+		[Fact]
 		public void ComponentThatThrowsIsReportedWithItsSupportAndTheBalloonListsTheFailures()
 		{
-			Rig.Prefs(new string[0], new string[] { Rig.T }, new string[0]);
+			Rig.Prefs(new string[0], new string[] { Rig.T, Rig.A, Rig.T, Rig.B }, new string[0]);
 			MainForm mf = null;
 			string strTexts = "", strFailed = "";
 			List<string> seen = Rig.Dialogs(() => mf = Rig.Bar(), f => { strTexts = Texts(f); Rig.Press(f, "Close"); });
 			try
 			{
-				Assert.Equal(new string[] { "Component Error" }, seen);
+				Assert.Equal(new string[] { "Component Error", "Component Error" }, seen);
 				Assert.Contains(Rig.T + " caused an error", strTexts);
 				Assert.Contains("T will not load", strTexts);
 				Assert.Contains("Support e-mail: help@bar.example", strTexts);
 				Assert.Contains("Support site: http://bar.example/help", strTexts);
-				Assert.Empty(Rig.Components(mf, "outerComponentContainer1"));
-				Assert.Empty(Names(Rig.Saved().igNonePin.ifFeature));
+				Assert.Equal(2, Rig.Components(mf, "outerComponentContainer1").Count);
+				Assert.Equal(new string[] { Rig.A, Rig.B }, Names(Rig.Saved().igNonePin.ifFeature));
 
 				seen = Rig.Dialogs(() => Rig.Call(mf, "IgnoreIcon_BalloonClick", new JCMLib.NotifyIconEx(), EventArgs.Empty), f =>
 				{
@@ -279,7 +303,7 @@ namespace Dashboard.Tests.Bar
 					Rig.Ok(f);
 				});
 				Assert.Equal(new string[] { "Component Load Failure" }, seen);
-				Assert.StartsWith(Rig.T + "|", strFailed);
+				Assert.StartsWith(Rig.T + "," + Rig.T + "|", strFailed);
 				Assert.Contains("System.Reflection.TargetInvocationException (the component was removed from the bar)", strFailed);
 			}
 			finally { Done(mf); }
@@ -355,6 +379,12 @@ class Send
 				List<string> seen = Rig.Dialogs(() => { Send(1024, 0); Rig.Pump(() => Rig.Components(mf, "outerComponentContainer1").Count == 2, 5000); }, Rig.Ok);
 				Assert.Equal(new string[] { "Install Done: Component installation is complete." }, seen);
 				Assert.Equal(Class(Rig.B), Rig.Components(mf, "outerComponentContainer1")[1].GetType().Name);
+				// A component that fails to load at once is listed with the failures.
+				prefs = Rig.Saved();
+				prefs.igNonePin.AddFeature(Rig.Id + "Gone.dll", 100, "Dashboard Component");
+				PrefsSerializer.Serialize(ref prefs);
+				WndProc(mf, 1024);
+				Assert.EndsWith(Rig.Id + "Gone.dll", ((ArrayList)Rig.Get(mf, "alIgnoredComponents"))[0].ToString());
 
 				prefs = Rig.Saved();
 				prefs.pnPrefs.strSide = "Left";
@@ -380,6 +410,48 @@ class Send
 				Assert.True(mf.IsDisposed);
 			}
 			finally { Done(mf); }
+		}
+
+		[Fact]
+		public void ExitRequestClosesTheBarWhileAddRemoveIsOpen()
+		{
+			Rig.Prefs(new string[0], new string[] { Rig.A }, new string[0]);
+			string strExe = Path.Combine(Rig.Bin, Rig.Id + "Modal.exe"), strOut = Path.GetTempFileName();
+			Rig.Build(strExe, @"using System; using System.IO; using System.Reflection; using System.Windows.Forms; using QuaviLor.Dashboard.UI;
+class Modal
+{
+	[STAThread]
+	static void Main()
+	{
+		MainForm mf = new MainForm(new SplashScreen());
+		Timer t = new Timer();
+		t.Interval = 300;
+		t.Tick += delegate
+		{
+			File.WriteAllText(Environment.GetEnvironmentVariable(""BAR_OUT""), mf.Enabled ? """" : ""modal"");
+			if (!mf.Enabled) return;
+			foreach (MenuItem mi in ((ContextMenu)typeof(MainForm).GetField(""contextMenu1"", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mf)).MenuItems)
+				if (mi.Text == ""Add/Remove Components"") mi.PerformClick();
+		};
+		t.Start();
+		Application.Run(mf);
+	}
+}", "dashboard.exe", "AppBars.dll", "QuaviLor.Dashboard.Components.dll");
+			System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo("mono", "\"" + strExe + "\"");
+			psi.UseShellExecute = false;
+			psi.EnvironmentVariables["BAR_OUT"] = strOut;
+			System.Diagnostics.Process p = System.Diagnostics.Process.Start(psi);
+			try
+			{
+				Rig.Pump(() => File.ReadAllText(strOut) == "modal", 20000);
+				Send(1025, 0);
+				Assert.True(p.WaitForExit(10000));
+			}
+			finally
+			{
+				if (!p.HasExited) p.Kill();
+				File.Delete(strOut);
+			}
 		}
 
 		[Fact]

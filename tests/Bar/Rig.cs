@@ -44,6 +44,7 @@ public class CLASS : ComponentControl
 	public override void SuspendComponent() { base.SuspendComponent(); Suspended = true; }
 	public override void ResumeComponent() { base.ResumeComponent(); Suspended = false; }
 	public ComponentMessageResult Ask(string c) { return SendMessage(FindComponent(c), new ComponentMessage(""hi"", null)); }
+	public void Hold(bool b) { if (b) HaltAutoHide(); else ResumeAutoHide(); }
 }";
 
 		public Rig()

@@ -140,13 +140,7 @@ namespace QuaviLor.Dashboard.UI
 					{
 						MessageBox.Show("Dashboard must restart to complete installation of this component. Click OK to restart Dashboard.", "Restart Required", MessageBoxButtons.OK, MessageBoxIcon.Information);
 						System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + "/dbstart.exe", "1500");
-						// Mono ignores Close on a form that an open modal window (Add/Remove) has
-						// disabled, and then leaves this instance's message loop running behind it.
-						bool bUnderModal = !this.Enabled;
-						this.Enabled = true;
-						this.Close();
-						if(bUnderModal)
-							Environment.Exit(0);
+						CloseEvenUnderModal();
 						return;
 					}
 					else //then the updater posted a message telling us to check for new components
@@ -158,13 +152,13 @@ namespace QuaviLor.Dashboard.UI
 						// append it there before posting this message. An empty list would make
 						// the index -1 and throw.
 						QuaviLor.Dashboard.AssemblyIgnoreLoad newComponent = outerComponentContainer1.LoadSingleComponent(System.Windows.Forms.Application.StartupPath + "/Downloaded Components/" + prefs.igNonePin.ifFeature[prefs.igNonePin.ifFeature.Length-1].DLLName);
-						// A null result means the component loaded; anything else is treated as a
-						// load failure and only raises the balloon, so the load-failure dialog
-						// shows whatever alIgnoredComponents held from startup.
+						// A null result means the component loaded; anything else is a load
+						// failure, added to the list the balloon's load-failure dialog shows.
 						if(newComponent == null) //if the component was successfully loaded, newComponent will be null (no component is a valid component to display)
 							MessageBox.Show("Component installation is complete.", "Install Done", MessageBoxButtons.OK, MessageBoxIcon.Information);
 						else //otherwise notify the user that loading failed
 						{
+							alIgnoredComponents.Add(newComponent);
 							JCMLib.NotifyIconEx baloon = new JCMLib.NotifyIconEx();
 							baloon.Icon = new System.Drawing.Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("QuaviLor.Dashboard.Images.dashboard-newicon.ico"));
 							baloon.BalloonClick += new EventHandler(IgnoreIcon_BalloonClick);
@@ -204,7 +198,32 @@ namespace QuaviLor.Dashboard.UI
 		private void ExitRequested()
 		{
 			if(bExitRequested)
-				this.Close();
+				CloseEvenUnderModal();
+		}
+
+		// Mono ignores Close on a form that an open modal window (Add/Remove) has disabled, and
+		// then leaves this instance's message loop running behind it.
+		private void CloseEvenUnderModal()
+		{
+			bool bUnderModal = !this.Enabled;
+			this.Enabled = true;
+			this.Close();
+			if(bUnderModal)
+				Environment.Exit(0);
+		}
+
+		// A component's dialog holds off auto-hide as the bar's own menu dialogs do.
+		private bool bAutoHideHalted = false;
+		public void HaltAutoHide()
+		{
+			bAutoHideHalted = bAutoHide;
+			bAutoHide = false;
+			timer1.Stop();
+		}
+
+		public void ResumeAutoHide()
+		{
+			bAutoHide = bAutoHideHalted;
 		}
 
 		#region Stupid Power/Shutdown Stuff
