@@ -112,8 +112,8 @@ namespace QuaviLor.Dashboard
 			}
 			catch(InvalidOperationException) 
 			{
-				// Only a parse failure is caught; errors from compiling propagate to the caller
-				// and leave the progress form open.
+				// Only a parse failure is caught here; source that does not compile leaves no
+				// DLL, which the caller reports as a missing file.
 				MessageBox.Show("An error occurred loading this component. There is a syntax error in the DUL file.", "Load Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return("");
 			}

@@ -17,7 +17,8 @@ namespace QuaviLor.Dul
 		public string OutputFile = "";
 
 		/// <summary>
-		/// Throws an Exception holding the compiler's errors when the source does not compile.
+		/// When the source does not compile, writes the compiler's errors to standard error and
+		/// returns without a DLL; the caller's check of the file reports the failure.
 		/// </summary>
 		public void CreateAssembly()
 		{
@@ -40,7 +41,7 @@ namespace QuaviLor.Dul
 				StringBuilder sbErrors = new StringBuilder("Compiling " + ProjectFile + " failed:");
 				foreach (CompilerError ceError in crResults.Errors)
 					sbErrors.Append("\n" + ceError.ToString());
-				throw new Exception(sbErrors.ToString());
+				Console.Error.WriteLine(sbErrors.ToString());
 			}
 		}
 	}

@@ -59,18 +59,18 @@ namespace Dashboard.Tests.AddRemove
 		}
 
 		[Fact]
-		public void DulThatDoesNotCompileThrows()
+		public void DulThatDoesNotCompileLogsItsErrorsAndLeavesNoDll()
 		{
 			File.WriteAllText(strDul, Components.Dul("AR Broken", "1.0", "ArBroken", "int n = ;"));
-			Exception e = Assert.Throws<Exception>(() => new DulComponents().GetComponentBinary(strDul));
-			Assert.Contains("error CS", e.Message);
-			// The compiling form is left open by DulComponents on this path
-			foreach (Form f in Application.OpenForms)
-				if (f is DulCompilingForm)
-				{
-					f.Close();
-					break;
-				}
+			StringWriter swErrors = new StringWriter();
+			TextWriter twOld = Console.Error;
+			Console.SetError(swErrors);
+			string strBinary;
+			try { strBinary = new DulComponents().GetComponentBinary(strDul); }
+			finally { Console.SetError(twOld); }
+			Assert.False(File.Exists(strBinary));
+			Assert.Contains("error CS", swErrors.ToString());
+			Assert.False(Components.Open<DulCompilingForm>());
 		}
 	}
 }
