@@ -107,6 +107,8 @@ namespace Dashboard.Tests.Media
 		{
 			AxWindowsMediaPlayer wmp;
 			WMP c = Start(out wmp);
+			// Each button has a picture to be seen and clicked.
+			Assert.DoesNotContain(c.Controls.OfType<PictureBox>(), pb => pb.Image == null);
 			ContextMenu menu = Get<ContextMenu>(c, "MMenu");
 			DorviVio.Dashboard.MediaPlayer.ProgressBar bar = (DorviVio.Dashboard.MediaPlayer.ProgressBar)c.Controls["WMPBar"];
 			Bar.Steps(Pick(strA));
