@@ -129,9 +129,61 @@ int SendMessage(int hwnd, int msg, int wParam, int lParam)
 	return 0;
 }
 
+static Window parent_of(Window w)
+{
+	Window root, parent = 0, *children = NULL;
+	unsigned int n;
+
+	if (XQueryTree(dpy, w, &root, &parent, &children, &n) && children)
+		XFree(children);
+	return parent;
+}
+
+static Window cover;
+
+/* The control's outer window (the handle's parent, the one Mono moves) changes parents: parent 0
+ * puts it on the root at the same place on the screen, override-redirect so that a window manager
+ * leaves it alone; another handle puts it back into that window, at the same x and y, which Mono
+ * gave it as the control's location. Answers the previous parent.
+ * Windows keeps the capture of a window across SetParent; here the unmapping that reparenting does
+ * ends Mono's pointer grab. So while the left button is held (a drag), an input-only cover under
+ * the pointer keeps the bar's other windows from seeing it until the window is put back, and Mono
+ * is told that its capture is gone and given a button-down, on which it grabs the pointer again. */
 unsigned int SetParent(unsigned int window, unsigned int parent)
 {
-	return 0;
+	Window outer, prev = 0, child;
+	XSetWindowAttributes sa;
+	XWindowAttributes a;
+	unsigned int held = 0;
+	int x, y, px, py;
+
+	sa.override_redirect = parent == 0;
+	if (begin() && (outer = parent_of((Window)window)) && XGetWindowAttributes(dpy, outer, &a)) {
+		prev = parent_of(outer);
+		if (parent == 0 && XTranslateCoordinates(dpy, outer, a.root, 0, 0, &x, &y, &child)) {
+			XQueryPointer(dpy, a.root, &child, &child, &px, &py, &px, &py, &held);
+			held &= Button1Mask;
+			if (held && !cover) {
+				cover = XCreateWindow(dpy, a.root, px - a.width / 2, py - a.height / 2, a.width,
+					a.height, 0, 0, InputOnly, CopyFromParent, CWOverrideRedirect, &sa);
+				XMapRaised(dpy, cover);
+			}
+			XChangeWindowAttributes(dpy, outer, CWOverrideRedirect, &sa);
+			XReparentWindow(dpy, outer, a.root, x, y);
+		} else if (parent != 0) {
+			if (cover)
+				XDestroyWindow(dpy, cover);
+			cover = 0;
+			XReparentWindow(dpy, outer, (Window)parent, a.x, a.y);
+			XChangeWindowAttributes(dpy, outer, CWOverrideRedirect, &sa);
+		}
+	}
+	end();
+	if (held) {
+		SendMessage(window, 0x215 /* WM_CAPTURECHANGED */, 0, 0);
+		SendMessage(window, 0x201 /* WM_LBUTTONDOWN */, 1 /* MK_LBUTTON */, 0);
+	}
+	return (unsigned int)prev;
 }
 
 int BringWindowToTop(unsigned int window)

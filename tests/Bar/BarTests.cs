@@ -175,8 +175,11 @@ namespace Dashboard.Tests.Bar
 				Rig.Call(b, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 5, 0));
 				Rig.Call(b, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 20, 15, 0));
 				Assert.True(b.BeingDragged);
+				// Detached, the panel's window is placed in screen coordinates; put back, in its container's.
+				Assert.Equal(b.Location, b.PointToScreen(Point.Empty));
 				Point ptUp = b.PointToClient(ptOverA);
 				Rig.Call(b, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, ptUp.X, ptUp.Y, 0));
+				Assert.Equal(b.Parent.PointToScreen(b.Location), b.PointToScreen(Point.Empty));
 
 				Assert.Equal(new object[] { b, a }, none.ToArray());
 				Assert.Equal(new int[] { 0, 100 }, new int[] { b.Top, a.Top });
