@@ -13,7 +13,9 @@ if [ -z "$DISPLAY" ]; then
   d=70; while [ -e /tmp/.X$d-lock ]; do d=$((d+1)); done
   Xvfb :$d -screen 0 1280x1024x24 -nolisten tcp >/dev/null 2>&1 &
   export DISPLAY=:$d; sleep 1
-  # A tray, so that the auto-hidden bar's icon can be clicked.
+  # A tray, so that the auto-hidden bar's icon can be clicked, and a window manager, so that
+  # focus moves between windows and the bar is told when it loses it (auto-hide); no borders.
   command -v trayer >/dev/null && trayer --edge bottom --align right >/dev/null 2>&1 &
+  command -v evilwm >/dev/null && evilwm --bw 0 >/dev/null 2>&1 &
 fi
 exec mono bin/dbstart.exe "$@"

@@ -4,7 +4,7 @@
 set -e
 cd "$(dirname "$0")"
 need=""
-for p in mono-devel xvfb libgdiplus libx11-dev trayer; do dpkg -s $p >/dev/null 2>&1 || need="$need $p"; done
+for p in mono-devel xvfb libgdiplus libx11-dev trayer evilwm; do dpkg -s $p >/dev/null 2>&1 || need="$need $p"; done
 if [ -n "$need" ]; then
   apt-get update && DEBIAN_FRONTEND=noninteractive apt-get install -y $need
 fi
