@@ -9,6 +9,13 @@ export MONO_IOMAP=all
 export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-$HOME/.mono/registry}"
 [ -f bin/dbstart.exe ] || bash build.sh || exit 1
 mono bin/setup.exe || exit 1
+# The default web browser and text editor (prefs iexplore.exe, Notepad's notepad.exe) are the
+# stand-ins, found on PATH under those names.
+mkdir -p bin/path
+printf '#!/bin/sh\nexec "%s" "$@"\n' "$PWD/stubs/browser/browser" > bin/path/iexplore.exe
+printf '#!/bin/sh\nexec "%s" "$@"\n' "$PWD/stubs/editor/editor" > bin/path/notepad.exe
+chmod +x bin/path/*
+export PATH="$PWD/bin/path:$PATH"
 if [ -z "$DISPLAY" ]; then
   d=70; while [ -e /tmp/.X$d-lock ]; do d=$((d+1)); done
   Xvfb :$d -screen 0 1280x1024x24 -nolisten tcp >/dev/null 2>&1 &
