@@ -54,9 +54,7 @@ public class CLASS : ComponentControl
 			// What the setup stand-in gives a user: the Run key Windows always has, and the
 			// program's key after its first run.
 			Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run").Close();
-			RegistryKey rk = Registry.CurrentUser.CreateSubKey(@"Software\STOP Network Productions\Dashboard");
-			rk.SetValue("FirstRun", "false");
-			rk.Close();
+			FirstRun("false");
 			Compile(A, "A", 100, "");
 			Compile(B, "B", 100, "");
 			Compile(T, "T", 100, "throw new InvalidOperationException(\"T will not load\");");
@@ -71,6 +69,14 @@ public class CLASS : ComponentControl
 				File.Delete(strFile);
 			if (strOldPrefs == null) File.Delete(PrefsFile);
 			else File.WriteAllText(PrefsFile, strOldPrefs);
+		}
+
+		public static void FirstRun(string strValue)
+		{
+			RegistryKey rk = Registry.CurrentUser.CreateSubKey(@"Software\STOP Network Productions\Dashboard");
+			rk.SetValue("FirstRun", strValue);
+			rk.Flush();
+			rk.Close();
 		}
 
 		static void Compile(string strDll, string strName, int nHeight, string strThrow)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Threading;
-using Microsoft.Win32;
 using QuaviLor.Dashboard;
 using Xunit;
 
@@ -78,22 +77,14 @@ class Driver
 			return strOut;
 		}
 
-		static void FirstRun(string strValue)
-		{
-			RegistryKey rk = Registry.CurrentUser.CreateSubKey(@"Software\STOP Network Productions\Dashboard");
-			rk.SetValue("FirstRun", strValue);
-			rk.Flush();
-			rk.Close();
-		}
-
 		[Fact]
 		public void FirstRunListsTheComponentsSavesTheTickedOneAndRelaunchesLater()
 		{
 			File.Delete(Rig.PrefsFile);
-			FirstRun("true");
+			Rig.FirstRun("true");
 			List<string> relaunched = new List<string>();
 			string strOut = Run(relaunched, "dbstart", "Bar B");
-			FirstRun("false");
+			Rig.FirstRun("false");
 
 			Assert.Contains("item Bar A", strOut);
 			Assert.Contains("item Bar B", strOut);
@@ -111,10 +102,10 @@ class Driver
 			PrefsClass prefs = Rig.Prefs(new string[0], new string[] { Rig.A }, new string[0]);
 			prefs.Version = 1;
 			PrefsSerializer.Serialize(ref prefs);
-			FirstRun("true");
+			Rig.FirstRun("true");
 			List<string> relaunched = new List<string>();
 			string strOut = Run(relaunched, "dbstart", "", "100");
-			FirstRun("false");
+			Rig.FirstRun("false");
 
 			Assert.Contains("dialog Dashboard has detected an older version", strOut);
 			Assert.DoesNotContain("item ", strOut);
