@@ -264,6 +264,40 @@ namespace Dashboard.Tests.Bar
 		}
 
 		[Fact]
+		public void ProgramPreferencesTurnAutoHideOffAndOnAndCancelLeavesIt()
+		{
+			PrefsClass prefs = Rig.Prefs(new string[0], new string[0], new string[0]);
+			prefs.pnPrefs.AutoHide = true;
+			PrefsSerializer.Serialize(ref prefs);
+			MainForm mf = Rig.Bar();
+			Action<bool, string> Answer = (bHide, strButton) => Rig.Dialogs(() => Rig.Click(mf, "Program Preferences"), f =>
+			{
+				((CheckBox)Rig.Get(f, "checkBox5")).Checked = bHide;
+				Rig.Press(f, strButton);
+			});
+			try
+			{
+				// Without a window manager the bar is not told when focus moves away; raise it.
+				((System.Windows.Forms.Timer)Rig.Get(mf, "timer1")).Interval = 200;
+				Answer(false, "OK");
+				Answer(true, "Cancel");
+				Rig.Call(mf, "OnDeactivate", EventArgs.Empty);
+				Rig.Pump(() => !mf.Visible, 1000);
+				Assert.True(mf.Visible);
+
+				Answer(true, "OK");
+				for (int i = 0; i < 2; i++)
+				{
+					Rig.Call(mf, "OnDeactivate", EventArgs.Empty);
+					Rig.Pump(() => !mf.Visible, 3000);
+					Assert.False(mf.Visible);
+					Rig.Call(mf, "hideIcon_Click", Rig.Get(mf, "hideIcon"), EventArgs.Empty);
+				}
+			}
+			finally { Done(mf); }
+		}
+
+		[Fact]
 		public void AComponentsDialogHoldsOffAutoHideUntilItResumes()
 		{
 			PrefsClass prefs = Rig.Prefs(new string[0], new string[] { Rig.A }, new string[0]);

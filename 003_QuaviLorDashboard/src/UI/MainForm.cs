@@ -725,7 +725,8 @@ namespace QuaviLor.Dashboard.UI
 				QuaviLor.Dashboard.PrefsSerializer.Serialize(ref prefs);
 				CheckPreferences(prefs);	
 			}
-			bAutoHide = ah;
+			else
+				bAutoHide = ah;
 
 		}
 
