@@ -237,17 +237,24 @@ namespace Dashboard.Tests.Bar
 			Assert.True(mf.IsDisposed);
 		}
 
-		[Fact]
-		public void AutoHideHidesTheBarToTheTrayAndAClickBringsItBack()
+		/// <summary>A bar started with auto-hide on in prefs and its hide timer cut to 200 ms.</summary>
+		static MainForm AutoHideBar(params string[] strNone)
 		{
-			PrefsClass prefs = Rig.Prefs(new string[0], new string[0], new string[0]);
+			PrefsClass prefs = Rig.Prefs(new string[0], strNone, new string[0]);
 			prefs.pnPrefs.AutoHide = true;
 			PrefsSerializer.Serialize(ref prefs);
 			MainForm mf = Rig.Bar();
+			((System.Windows.Forms.Timer)Rig.Get(mf, "timer1")).Interval = 200;
+			return mf;
+		}
+
+		[Fact]
+		public void AutoHideHidesTheBarToTheTrayAndAClickBringsItBack()
+		{
+			MainForm mf = AutoHideBar();
 			Form other = new Form();
 			try
 			{
-				((System.Windows.Forms.Timer)Rig.Get(mf, "timer1")).Interval = 200;
 				other.Show();
 				other.Activate();
 				Rig.Pump(() => !mf.Visible, 3000);
@@ -266,10 +273,7 @@ namespace Dashboard.Tests.Bar
 		[Fact]
 		public void ProgramPreferencesTurnAutoHideOffAndOnAndCancelLeavesIt()
 		{
-			PrefsClass prefs = Rig.Prefs(new string[0], new string[0], new string[0]);
-			prefs.pnPrefs.AutoHide = true;
-			PrefsSerializer.Serialize(ref prefs);
-			MainForm mf = Rig.Bar();
+			MainForm mf = AutoHideBar();
 			Action<bool, string> Answer = (bHide, strButton) => Rig.Dialogs(() => Rig.Click(mf, "Program Preferences"), f =>
 			{
 				((CheckBox)Rig.Get(f, "checkBox5")).Checked = bHide;
@@ -277,10 +281,9 @@ namespace Dashboard.Tests.Bar
 			});
 			try
 			{
-				// Without a window manager the bar is not told when focus moves away; raise it.
-				((System.Windows.Forms.Timer)Rig.Get(mf, "timer1")).Interval = 200;
 				Answer(false, "OK");
 				Answer(true, "Cancel");
+				// Without a window manager the bar is not told when focus moves away; raise it.
 				Rig.Call(mf, "OnDeactivate", EventArgs.Empty);
 				Rig.Pump(() => !mf.Visible, 1000);
 				Assert.True(mf.Visible);
@@ -300,13 +303,9 @@ namespace Dashboard.Tests.Bar
 		[Fact]
 		public void AComponentsDialogHoldsOffAutoHideUntilItResumes()
 		{
-			PrefsClass prefs = Rig.Prefs(new string[0], new string[] { Rig.A }, new string[0]);
-			prefs.pnPrefs.AutoHide = true;
-			PrefsSerializer.Serialize(ref prefs);
-			MainForm mf = Rig.Bar();
+			MainForm mf = AutoHideBar(Rig.A);
 			try
 			{
-				((System.Windows.Forms.Timer)Rig.Get(mf, "timer1")).Interval = 200;
 				object a = Rig.Components(mf, "outerComponentContainer1")[0];
 				a.GetType().GetMethod("Hold").Invoke(a, new object[] { true });
 				Rig.Pump(() => !mf.Visible, 1000);
