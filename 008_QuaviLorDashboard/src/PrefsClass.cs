@@ -351,49 +351,61 @@ namespace QuaviLor.Dashboard
         {
             // A timeout of -1 waits with no limit for the lock.
             mainLock.AcquireWriterLock(-1);
-            // Paths are cut to file names before writing so prefs.xml never stores folders.
-            pcPrefs.igTopPin.CheckBadFiles();
-            pcPrefs.igBottomPin.CheckBadFiles();
-            pcPrefs.igNonePin.CheckBadFiles();
-            string strFileName = 
-                Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            strFileName+="\\Dashboard\\prefs.xml";
-            XmlSerializer xs = new XmlSerializer(typeof(PrefsClass));
-            StreamWriter sw = new StreamWriter(strFileName);
-            xs.Serialize(sw, pcPrefs);
-            sw.Close();
             try
             {
-                // Release failures are swallowed; an exception before this point leaves the lock
-                // held.
-                mainLock.ReleaseWriterLock();
+                // Paths are cut to file names before writing so prefs.xml never stores folders.
+                pcPrefs.igTopPin.CheckBadFiles();
+                pcPrefs.igBottomPin.CheckBadFiles();
+                pcPrefs.igNonePin.CheckBadFiles();
+                string strFileName = 
+                    Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                strFileName+="\\Dashboard\\prefs.xml";
+                XmlSerializer xs = new XmlSerializer(typeof(PrefsClass));
+                using (StreamWriter sw = new StreamWriter(strFileName))
+                    xs.Serialize(sw, pcPrefs);
             }
-            catch(ApplicationException) 
+            finally
             {
+                try
+                {
+                    // Released and closed even when the write fails, so later loads and saves
+                    // do not wait forever; release failures are swallowed.
+                    mainLock.ReleaseWriterLock();
+                }
+                catch(ApplicationException) 
+                {
+                }
             }
         }
 
         public static void Deserialize(ref PrefsClass pcPrefs)
         {
             mainLock.AcquireReaderLock(-1);
-            string strFileName = 
-                Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            strFileName+="\\Dashboard\\prefs.xml";
-            XmlSerializer xs = 
-                new XmlSerializer(typeof(PrefsClass));
-            StreamReader sr = new StreamReader(strFileName);
-            pcPrefs = (PrefsClass)xs.Deserialize(sr);
-            sr.Close();
-            // Older files may hold full paths; they are reduced to names on load too.
-            pcPrefs.igTopPin.CheckBadFiles();
-            pcPrefs.igBottomPin.CheckBadFiles();
-            pcPrefs.igNonePin.CheckBadFiles();
             try
             {
-                mainLock.ReleaseReaderLock();
+                string strFileName = 
+                    Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                strFileName+="\\Dashboard\\prefs.xml";
+                XmlSerializer xs = 
+                    new XmlSerializer(typeof(PrefsClass));
+                // A missing or malformed file throws to the caller with the file closed and the
+                // lock released.
+                using (StreamReader sr = new StreamReader(strFileName))
+                    pcPrefs = (PrefsClass)xs.Deserialize(sr);
+                // Older files may hold full paths; they are reduced to names on load too.
+                pcPrefs.igTopPin.CheckBadFiles();
+                pcPrefs.igBottomPin.CheckBadFiles();
+                pcPrefs.igNonePin.CheckBadFiles();
             }
-            catch(ApplicationException) 
+            finally
             {
+                try
+                {
+                    mainLock.ReleaseReaderLock();
+                }
+                catch(ApplicationException) 
+                {
+                }
             }
         }
 	}

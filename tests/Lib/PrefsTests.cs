@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using QuaviLor.Dashboard;
 using Xunit;
 
@@ -54,6 +55,44 @@ namespace Dashboard.Tests.Lib
 			{
 				if (strOld == null) File.Delete(strFile);
 				else File.WriteAllText(strFile, strOld);
+			}
+		}
+
+		[Fact]
+		public void FailedLoadAndSaveLeaveLaterSavesFree()
+		{
+			string strDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Dashboard");
+			string strAside = strDir + Guid.NewGuid().ToString("N");
+			bool bMoved = Directory.Exists(strDir);
+			if (bMoved) Directory.Move(strDir, strAside);
+			ManualResetEvent mreFailed = new ManualResetEvent(false), mreSaved = new ManualResetEvent(false);
+			try
+			{
+				PrefsClass p = new PrefsClass();
+				Thread t = new Thread(() =>
+				{
+					// First run: no prefs file to load and no folder to save into
+					try { PrefsSerializer.Deserialize(ref p); } catch (IOException) { }
+					try { PrefsSerializer.Serialize(ref p); } catch (IOException) { }
+					mreFailed.Set();
+					mreSaved.WaitOne();
+				});
+				t.IsBackground = true;
+				t.Start();
+				Assert.True(mreFailed.WaitOne(10000));
+				// Another thread saves while that one still runs
+				Directory.CreateDirectory(strDir);
+				Thread tSave = new Thread(() => PrefsSerializer.Serialize(ref p));
+				tSave.IsBackground = true;
+				tSave.Start();
+				Assert.True(tSave.Join(10000));
+				Assert.True(File.Exists(Path.Combine(strDir, "prefs.xml")));
+			}
+			finally
+			{
+				mreSaved.Set();
+				if (Directory.Exists(strDir)) Directory.Delete(strDir, true);
+				if (bMoved) Directory.Move(strAside, strDir);
 			}
 		}
 
