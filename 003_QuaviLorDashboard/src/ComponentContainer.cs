@@ -820,10 +820,26 @@ namespace QuaviLor.Dashboard
 			// The pinned list is rewritten from the new on-screen order, so prefs order matches
 			// display order after a drag.
 			InstalledFeature[] myFeatures = new InstalledFeature[alComponents.Count];
+			ArrayList alShown = new ArrayList();
 			for (int i = 0 ; i < alComponents.Count ; i ++)
 			{
 				myFeatures[i] = ((IComponentInterface)alComponents[i]).MyFeature;
+				alShown.Add(myFeatures[i].DLLName);
 			}
+			// Saved entries without a panel (a missing, ignored or failed file) keep their places;
+			// the panels' entries fill the other places in the new order.
+			InstalledFeature[] ifSaved = (strPinLocation == "Top" ? myPrefs.igTopPin : (strPinLocation == "Bottom" ? myPrefs.igBottomPin : myPrefs.igNonePin)).ifFeature;
+			int nShown = 0;
+			for (int i = 0 ; ifSaved != null && i < ifSaved.Length ; i ++)
+			{
+				if (alShown.Contains(ifSaved[i].DLLName))
+				{
+					alShown.Remove(ifSaved[i].DLLName);
+					ifSaved[i] = myFeatures[nShown ++];
+				}
+			}
+			if (nShown == myFeatures.Length)
+				myFeatures = ifSaved;
 
 			switch (strPinLocation)
 			{

@@ -165,7 +165,7 @@ namespace Dashboard.Tests.Bar
 		[Fact]
 		public void DraggingAPanelOntoAnotherPutsItAboveAndSavesTheOrder()
 		{
-			Rig.Prefs(new string[0], new string[] { Rig.A, Rig.B }, new string[0]);
+			Rig.Prefs(new string[0], new string[] { Rig.Id + "Gone.dll", Rig.A, Rig.B }, new string[0]);
 			MainForm mf = Rig.Bar();
 			try
 			{
@@ -183,7 +183,8 @@ namespace Dashboard.Tests.Bar
 
 				Assert.Equal(new object[] { b, a }, none.ToArray());
 				Assert.Equal(new int[] { 0, 100 }, new int[] { b.Top, a.Top });
-				Assert.Equal(new string[] { Rig.B, Rig.A }, Names(Rig.Saved().igNonePin.ifFeature));
+				// The entry of a file that failed to load keeps its place.
+				Assert.Equal(new string[] { Rig.Id + "Gone.dll", Rig.B, Rig.A }, Names(Rig.Saved().igNonePin.ifFeature));
 			}
 			finally { Done(mf); }
 		}
