@@ -577,7 +577,7 @@ namespace QuaviLor.Dashboard
                         ((IComponentInterface)(alComponents[alComponents.Count - 1])).LastHeight = nHeight;
                         ((IComponentInterface)(alComponents[alComponents.Count - 1])).ComponentTitle = strTitle;
                         ((IComponentInterface)(alComponents[alComponents.Count - 1])).MyFeature = new InstalledFeature(Path.GetFileName(DLLPath), false, nHeight, strTitle);
-                        InitializeSingleComponent(alComponents[alComponents.Count - 1]);
+                        again = InitializeSingleComponent(alComponents[alComponents.Count - 1]) ?? again;
                         bBreak = true;
                         break;
                     }
@@ -589,7 +589,7 @@ namespace QuaviLor.Dashboard
             return again;
         }
         
-		private void InitializeSingleComponent(object objComponent)
+		private AssemblyIgnoreLoad InitializeSingleComponent(object objComponent)
 		{
 			PrefsClass myPrefs = new PrefsClass();
 			PrefsSerializer.Deserialize(ref myPrefs);
@@ -619,8 +619,8 @@ namespace QuaviLor.Dashboard
 			}
 			catch(System.Exception exX)
 			{
-				// On failure the component is removed from the list, but execution continues
-				// below, so its minimize or maximize handler still runs on the disposed object.
+				// On failure the component is removed from the list and its prefs, and the failure
+				// is returned; no handler runs on the disposed object.
 				InstalledFeature lol = ((IComponentInterface)objComponent).MyFeature;
 
 				string extraName = Path.GetFileName(lol.DLLName) + ".extra";
@@ -652,12 +652,14 @@ namespace QuaviLor.Dashboard
 						break;
 				}
 				PrefsSerializer.Serialize(ref myPrefs);
+				return new AssemblyIgnoreLoad(exX.GetType().FullName, exX.Message, lol.DLLName, true);
 			}
 			if (((IComponentInterface)objComponent).Height == 19)
 				((IComponentInterface)objComponent).ComponentMinimized();
 			else
 				((IComponentInterface)objComponent).ComponentMaximized();
             ReTagComponents();
+			return null;
 		}
 
 		private void ReTagComponents()

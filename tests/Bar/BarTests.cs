@@ -422,6 +422,12 @@ class Send
 				PrefsSerializer.Serialize(ref prefs);
 				WndProc(mf, 1024);
 				Assert.EndsWith(Rig.Id + "Gone.dll", ((ArrayList)Rig.Get(mf, "alIgnoredComponents"))[0].ToString());
+				// So is one that fails while it starts: reported, not announced as installed.
+				prefs = Rig.Saved();
+				prefs.igNonePin.AddFeature(Rig.I, 100, "Dashboard Component");
+				PrefsSerializer.Serialize(ref prefs);
+				Assert.Equal(new string[] { "Component Error" }, Rig.Dialogs(() => WndProc(mf, 1024)));
+				Assert.EndsWith(Rig.I, ((ArrayList)Rig.Get(mf, "alIgnoredComponents"))[1].ToString());
 
 				prefs = Rig.Saved();
 				prefs.pnPrefs.strSide = "Left";

@@ -20,7 +20,7 @@ namespace Dashboard.Tests.Bar
 
 	/// <summary>
 	/// Test components compiled into Downloaded Components (A and B record what the bar does to
-	/// them, T throws while it is made), prefs.xml and the registry put back afterwards, and the
+	/// them, T throws while it is made, I while it starts), prefs.xml and the registry put back afterwards, and the
 	/// helpers the tests share: the bar itself, dialogs answered as a user would, child processes.
 	/// </summary>
 	public class Rig : IDisposable
@@ -32,14 +32,16 @@ namespace Dashboard.Tests.Bar
 		public static string A { get { return Id + "A.dll"; } }
 		public static string B { get { return Id + "B.dll"; } }
 		public static string T { get { return Id + "T.dll"; } }
+		public static string I { get { return Id + "I.dll"; } }
 		readonly string strOldPrefs;
 
 		const string Source = @"using System; using QuaviLor.Dashboard.Components; using QuaviLor.Dashboard.Components.Attributes;
 [ComponentTitle(""Bar NAME""), InitialHeight(HEIGHT), CanSuspend]
 public class CLASS : ComponentControl
 {
-	public string Got = """"; public bool Suspended;
+	public string Got = """"; public bool Suspended; bool bInitThrows;
 	public CLASS() { THROW }
+	public override void InitializeControl() { base.InitializeControl(); if (bInitThrows) throw new InvalidOperationException(""I will not start""); }
 	public override ComponentMessageResult ReceiveMessage(string c, ComponentMessage m) { Got = c + "":"" + m.Message; return ComponentMessageResult.MessageReceived; }
 	public override void SuspendComponent() { base.SuspendComponent(); Suspended = true; }
 	public override void ResumeComponent() { base.ResumeComponent(); Suspended = false; }
@@ -58,6 +60,7 @@ public class CLASS : ComponentControl
 			Compile(A, "A", 100, "");
 			Compile(B, "B", 100, "");
 			Compile(T, "T", 100, "throw new InvalidOperationException(\"T will not load\");");
+			Compile(I, "I", 100, "bInitThrows = true;");
 			File.WriteAllText(Path.Combine(Folder, T + ".extra"), "<SupportInfo><SupportEmail>help@bar.example</SupportEmail><SupportURL>http://bar.example/help</SupportURL></SupportInfo>");
 		}
 
