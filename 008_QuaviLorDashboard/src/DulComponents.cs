@@ -62,14 +62,9 @@ namespace QuaviLor.Dashboard
 			string strToHash = sr.ReadToEnd();
 			sr.Close();
 
-			// Convert each character in the string to binary data.
-			byte[] toHash = new byte[ strToHash.Length ];
-			for( int i=0; i<strToHash.Length; i++ )
-			{
-				// Convert.ToByte throws OverflowException for any character above 255, so a file
-				// with such characters cannot be hashed.
-				toHash[ i ] = Convert.ToByte( strToHash[i] );
-			}
+			// Convert the string to binary data as UTF-8, which takes any character; ASCII text
+			// gives one byte a character, as before.
+			byte[] toHash = System.Text.Encoding.UTF8.GetBytes( strToHash );
 
 			// Use the built-in Crypto service (MD5CryptoServiceProvider) to hash the binary
 			// data.

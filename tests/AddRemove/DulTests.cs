@@ -38,8 +38,8 @@ namespace Dashboard.Tests.AddRemove
 			Assert.Equal(strBinary, new DulComponents().GetComponentBinary(strDul));
 			Assert.Equal(dtCompiled, File.GetLastWriteTimeUtc(strBinary));
 
-			// Other content: another hash, compiled anew
-			File.AppendAllText(strDul, "\n");
+			// Other content, with a character above 255: another hash, compiled anew
+			File.AppendAllText(strDul, "\n<!-- \u0416 -->");
 			string strOther = new DulComponents().GetComponentBinary(strDul);
 			Assert.NotEqual(strBinary, strOther);
 			Assert.True(File.Exists(strOther));
