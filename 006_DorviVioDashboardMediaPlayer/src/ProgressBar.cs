@@ -75,11 +75,11 @@ namespace DorviVio.Dashboard.MediaPlayer
       try
       {
         int pos = Convert.ToInt32(player.Ctlcontrols.currentPosition / player.currentMedia.duration * 1000);
-        // Maps the click to thousandths of the width, plus 70. For example, Left 0, Width 200, X
-        // 100 gives 570.
-        double temp = ((float)e.X - this.Left) / this.Width * 1000 + 70;
+        // Maps the click to thousandths of the width; X is already relative to the bar (its track
+        // starts at 0). For example, Width 200, X 100 gives 500.
+        double temp = (float)e.X / this.Width * 1000;
         Value = Convert.ToInt32(Math.Floor(temp));
-        // Value is read as thousandths of the duration, so 570 on a 200 s track seeks to 114 s.
+        // Value is read as thousandths of the duration, so 500 on a 200 s track seeks to 100 s.
         player.Ctlcontrols.currentPosition = player.currentMedia.duration * ( (float)Value / 1000) ;
       }
       catch (Exception) { }

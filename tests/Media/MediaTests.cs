@@ -122,10 +122,10 @@ namespace Dashboard.Tests.Media
 			System.Threading.Thread.Sleep(300);
 			Assert.Equal(dPaused, wmp.Ctlcontrols.currentPosition);
 
-			// A click in the middle of the 112 px bar: (56 - 8) / 112 * 1000 + 70 per mille.
+			// A click in the middle of the 112 px bar seeks to the middle of the track.
 			Bar.Raise(bar.Controls["pbGrey"], "MouseUp", new MouseEventArgs(MouseButtons.Left, 1, 56, 5, 0));
-			Assert.Equal(498, bar.Value);
-			Assert.Equal(1.494, wmp.Ctlcontrols.currentPosition, 3);
+			Assert.Equal(500, bar.Value);
+			Assert.Equal(1.5, wmp.Ctlcontrols.currentPosition, 3);
 			Bar.Raise(bar, "MouseUp", new MouseEventArgs(MouseButtons.Left, 1, 56, 5, 0));
 			Assert.Equal("00:01", c.Controls["label1"].Text);
 
