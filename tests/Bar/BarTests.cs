@@ -262,10 +262,13 @@ namespace Dashboard.Tests.Bar
 				JCMLib.NotifyIconEx tray = (JCMLib.NotifyIconEx)Rig.Get(mf, "hideIcon");
 				Assert.False(mf.Visible);
 				Assert.True(tray.Visible);
+				// Docked on the primary screen, the hidden bar gives back its app-bar space.
+				Assert.False(mf.IsAppBarRegistered());
 
 				mf.GetType().GetMethod("hideIcon_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(mf, new object[] { tray, EventArgs.Empty });
 				Assert.True(mf.Visible);
 				Assert.False(tray.Visible);
+				Assert.True(mf.IsAppBarRegistered());
 				Assert.Equal(Work.Right - 156, mf.Left);
 			}
 			finally { other.Close(); Done(mf); }
@@ -429,8 +432,10 @@ class Send
 				Assert.Equal(new string[] { "Component Error" }, Rig.Dialogs(() => WndProc(mf, 1024)));
 				Assert.EndsWith(Rig.I, ((ArrayList)Rig.Get(mf, "alIgnoredComponents"))[1].ToString());
 
+				// An empty dock screen is the primary screen.
 				prefs = Rig.Saved();
 				prefs.pnPrefs.strSide = "Left";
+				prefs.pnPrefs.DockScreen = "";
 				PrefsSerializer.Serialize(ref prefs);
 				Send(126, 0);
 				Rig.Pump(() => mf.Left == Work.Left, 3000);

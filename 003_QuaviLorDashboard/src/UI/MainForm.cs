@@ -494,17 +494,17 @@ namespace QuaviLor.Dashboard.UI
 		}
 
 		/// <summary>
-		/// This rereads preferences rather than using cached fields. On the primary screen it
-		/// redocks. On another screen it unregisters the app bar and only sets the height to that
-		/// screen's height. Screen indexes come from names like "Screen 1", so a missing index
-		/// leaves the height unchanged.
+		/// This rereads preferences rather than using cached fields. On the primary screen (also
+		/// a null or empty name, as in CheckPreferences) it redocks. On another screen it
+		/// unregisters the app bar and only sets the height to that screen's height. Screen
+		/// indexes come from names like "Screen 1", so a missing index leaves the height unchanged.
 		/// </summary>
 		private void AdjustHeightAndReskin()
 		{
 			QuaviLor.Dashboard.PrefsClass prefs = new QuaviLor.Dashboard.PrefsClass();
 			QuaviLor.Dashboard.PrefsSerializer.Deserialize(ref prefs);
 			
-			if(prefs.pnPrefs.DockScreen == "Primary Screen")
+			if(prefs.pnPrefs.DockScreen == "Primary Screen" || prefs.pnPrefs.DockScreen == null || prefs.pnPrefs.DockScreen == "")
 			{	
 				DockAppBar(prefs.pnPrefs.strSide);
 			}
@@ -1120,16 +1120,16 @@ namespace QuaviLor.Dashboard.UI
 		private void timer1_Tick(object sender, System.EventArgs e)
 		{
 			// When the timer fires, the bar hides to the tray icon. It releases its app-bar space
-			// only when strScreen is exactly empty, which CheckPreferences copies from DockScreen.
-			// Re-adding the click handler after removing it keeps a single subscription across
-			// hides.
+			// when it is docked, that is when strScreen (CheckPreferences copies it from
+			// DockScreen) names the primary screen or is null or empty. Re-adding the click
+			// handler after removing it keeps a single subscription across hides.
 			timer1.Stop();
 			this.Hide();
 			hideIcon.Click -= new EventHandler(hideIcon_Click);
 			hideIcon.Click += new EventHandler(hideIcon_Click);
 			hideIcon.Icon = hideImage;
 			hideIcon.Visible = true;
-			if(strScreen == "")
+			if(strScreen == "Primary Screen" || strScreen == null || strScreen == "")
 				UndockAppBar();
 		}
 
@@ -1137,9 +1137,9 @@ namespace QuaviLor.Dashboard.UI
 		{
 			this.Show();
 			hideIcon.Remove();
-			// Redocking on show mirrors the undock on hide, under the same empty-strScreen
-			// condition, and uses the side saved now.
-			if(strScreen == "")
+			// Redocking on show mirrors the undock on hide, under the same strScreen condition,
+			// and uses the side saved now.
+			if(strScreen == "Primary Screen" || strScreen == null || strScreen == "")
 			{
 				QuaviLor.Dashboard.PrefsClass prefs = new QuaviLor.Dashboard.PrefsClass();
 				QuaviLor.Dashboard.PrefsSerializer.Deserialize(ref prefs);
