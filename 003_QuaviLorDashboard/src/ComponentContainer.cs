@@ -1134,8 +1134,9 @@ namespace QuaviLor.Dashboard
 		public void ChangeTheme(string strTheme)
 		{
 			// The theme is saved to prefs before components are re-themed, so a failure while
-			// re-theming still leaves the new theme stored.
+			// re-theming still leaves the new theme stored. The background is rebuilt from it.
 			currentTheme = new ThemeClass(strTheme, true);
+			CreateBackgroundImage();
 			string strCurrentTheme = strTheme;
 			PrefsClass myPrefs = new PrefsClass();
 			PrefsSerializer.Deserialize(ref myPrefs);
@@ -1228,8 +1229,8 @@ namespace QuaviLor.Dashboard
         
 		private void ComponentContainer_Resize(object sender, System.EventArgs e)
 		{
-			// The background is built only once, on the first Resize. Later size or theme changes
-			// do not rebuild it.
+			// The background is built on the first Resize and again by ChangeTheme. Later size
+			// changes do not rebuild it.
 			if (bmpBackground == null)
 				CreateBackgroundImage();
 			for (int i = 0 ; i < alComponents.Count ; i ++)

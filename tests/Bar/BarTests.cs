@@ -73,6 +73,12 @@ namespace Dashboard.Tests.Bar
 			Directory.CreateDirectory(strTheme);
 			foreach (string strFile in Directory.GetFiles(Path.Combine(Rig.Bin, "Themes/V12")))
 				File.Copy(strFile, Path.Combine(strTheme, Path.GetFileName(strFile)));
+			Color colBack = Color.FromArgb(200, 30, 40);
+			using (Bitmap bmp = new Bitmap(156, 3))
+			{
+				Graphics.FromImage(bmp).Clear(colBack);
+				bmp.Save(Path.Combine(strTheme, "MainBackground.bmp"), System.Drawing.Imaging.ImageFormat.Bmp);
+			}
 			MainForm mf = Rig.Bar();
 			object a = Rig.Components(mf, "outerComponentContainer1")[0];
 			string strThemes = "";
@@ -101,6 +107,8 @@ namespace Dashboard.Tests.Bar
 				Assert.Contains(Rig.Id, strThemes.Split(','));
 				Assert.Contains("V12", strThemes.Split(','));
 				Assert.Equal(Rig.Id, Rig.Saved().pnPrefs.strCurrentTheme);
+				Bitmap bmpPanels = (Bitmap)Rig.Get(Rig.Get(Rig.Get(mf, "outerComponentContainer1"), "componentContainer1"), "bmpBackground");
+				Assert.Equal(colBack.ToArgb(), bmpPanels.GetPixel(0, 0).ToArgb());
 				Assert.False(mf.TopMost);
 				Assert.True(Rig.Saved().pnPrefs.bStartWithWindows);
 				Assert.EndsWith("dbstart.exe", (string)Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run").GetValue("Dashboard2"));
