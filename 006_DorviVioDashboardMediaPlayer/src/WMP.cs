@@ -160,6 +160,7 @@ namespace DorviVio.Dashboard.MediaPlayer
 			pl.TextColor = v2colTitleColor;
 			pl.InitializeForm();
 			pl.ShowDialog(this);
+			pl.Dispose();
 			ResumeAutoHide();
 		}
 				
@@ -411,9 +412,8 @@ namespace DorviVio.Dashboard.MediaPlayer
 				tmr.Start();
 				btnPlay.Visible=false;
 				btnPlay_GREEN.Visible=false;btn_Pause.Visible=true;
-				String Type = wmp.currentMedia.getItemInfo("FileType");
-				// These checks compare the FileType exactly as returned, while FillDisplayBox
-				// lowercases it first, so an upper-case type does not switch to video here.
+				// Lowercased first, as in FillDisplayBox, so an upper-case type switches to video too.
+				String Type = wmp.currentMedia.getItemInfo("FileType").ToLower();
 				if(Type == "mpg" | Type == "mpeg" | Type == "avi" | Type == "asf" | Type == "wmv" | Type == "mov")
 				{
 					VideoOnTop = true;
@@ -507,10 +507,9 @@ namespace DorviVio.Dashboard.MediaPlayer
 				if(wmp.currentPlaylist.count > 0)
 				{
 					// The progress bar runs 0 to 1000, so position is scaled per mille of
-					// duration; 30 s into a 120 s track gives 30 / 120 * 1000 = 250. With a zero
-					// duration the quotient is not finite and the conversion throws, which the
-					// catch below swallows.
-					int newValue =  Convert.ToInt32(wmp.Ctlcontrols.currentPosition / wmp.currentMedia.duration * 1000 );
+					// duration; 30 s into a 120 s track gives 30 / 120 * 1000 = 250. A zero or
+					// unknown duration (a stream) leaves the bar at 0 and the time label updating.
+					int newValue = wmp.currentMedia.duration > 0 ? Convert.ToInt32(wmp.Ctlcontrols.currentPosition / wmp.currentMedia.duration * 1000 ) : 0;
 					// While blnMoveTrackBar is false the timer leaves the bar where it is and only
 					// the time label keeps updating; WMPBar_MouseUp sets it back to true.
 					if(blnMoveTrackBar)

@@ -128,6 +128,7 @@ namespace QuaviLor.Dashboard.Notepad
 			oFind.Multiselect = false;
 			if (oFind.ShowDialog(this) == DialogResult.OK)
 				this.textBox1.Text = oFind.FileName;
+			oFind.Dispose();
 		}
 
 		/// <summary>
