@@ -1225,6 +1225,7 @@ namespace QuaviLor.Dashboard
 				{
 				}
 			}
+			g.Dispose();
 		}
         
 		private void ComponentContainer_Resize(object sender, System.EventArgs e)

@@ -122,7 +122,15 @@ namespace QuaviLor.Dashboard
 			dc.Debug = true;
 			dc.ProjectFile = strDulFile;
 			dc.OutputFile = strFileName;
-			dc.CreateAssembly();
+			try
+			{
+				dc.CreateAssembly();
+			}
+			finally
+			{
+				// The compiling window closes even when compiling throws.
+				dcf.Close();
+			}
 			DulComponentClass dcc = new DulComponentClass();
 			dcc.ComponentBinary = strFileName;
 			dcc.Hash = strHash;
@@ -130,7 +138,6 @@ namespace QuaviLor.Dashboard
 			// recompiling.
 			data.AddComponent(dcc);
 			Serialize();
-			dcf.Close();
 			return(strFileName);
 		}
 	}
@@ -204,10 +211,10 @@ namespace QuaviLor.Dashboard
 		public static void Deserialize(ref InnerDulComponents data, string strFile)
 		{
 			XmlSerializer xs = new XmlSerializer( typeof(InnerDulComponents) );
-			StreamReader sr = new StreamReader( strFile );
-			// Replaces the whole object, which is why it is passed by ref.
-			data = (InnerDulComponents) xs.Deserialize( sr );
-			sr.Close();
+			// Replaces the whole object, which is why it is passed by ref; a malformed file
+			// throws with the file closed.
+			using( StreamReader sr = new StreamReader( strFile ) )
+				data = (InnerDulComponents) xs.Deserialize( sr );
 		}
 	}
 }

@@ -837,7 +837,10 @@ namespace QuaviLor.Dashboard.UI
 
 		private void CreateBackgroundImage()
 		{
+			Bitmap bmpOld = bmpBackground;
 			bmpBackground = new Bitmap(this.Width, this.Height);
+			if(bmpOld != null)
+				bmpOld.Dispose();
 			Graphics g = Graphics.FromImage(bmpBackground);
 			// The theme background is tiled every 3 px down the bitmap. For a height of 432,
 			// fillHeight is 432/3 + 3 = 147 draws, so the last tiles run past the bottom edge and
@@ -855,6 +858,7 @@ namespace QuaviLor.Dashboard.UI
 				{
 				}
 			}
+			g.Dispose();
 		}
 
 		private void MainForm_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
@@ -879,6 +883,8 @@ namespace QuaviLor.Dashboard.UI
 			// side, giving a shadow-and-highlight etched separator.
 			e.Graphics.DrawLine(pShadow, new Point(20, panel2.Height - 10), new Point(panel2.Width - 20, panel2.Height - 10));
 			e.Graphics.DrawLine(pHighlight, new Point(20, panel2.Height - 9), new Point(panel2.Width - 20, panel2.Height - 9));
+			pShadow.Dispose();
+			pHighlight.Dispose();
 		}
 
 		private void panel3_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
@@ -892,6 +898,8 @@ namespace QuaviLor.Dashboard.UI
 			Pen pHighlight = new Pen(currentTheme.V2Sep2);
 			e.Graphics.DrawLine(pShadow, new Point(20, 0), new Point(panel3.Width - 20, 0));
 			e.Graphics.DrawLine(pHighlight, new Point(20, 1), new Point(panel3.Width - 20, 1));
+			pShadow.Dispose();
+			pHighlight.Dispose();
 		}
 
 		private void MainForm_Resize(object sender, System.EventArgs e)
