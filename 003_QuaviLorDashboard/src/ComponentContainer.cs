@@ -1013,6 +1013,8 @@ namespace QuaviLor.Dashboard
 				if (((IComponentInterface)alComponents[i]).Tag == Tag)
 				{
 					string strDLLName = ((IComponentInterface)alComponents[i]).MyFeature.DLLName;
+					// Kept in step with prefs, since a drag saves the panels' features.
+					((IComponentInterface)alComponents[i]).MyFeature.Minimized = false;
 					switch (strPinLocation)
 					{
 						case "Top":
@@ -1051,6 +1053,7 @@ namespace QuaviLor.Dashboard
 				{
                     nMinimized = i;
 					string strDLLName = ((IComponentInterface)alComponents[i]).MyFeature.DLLName;
+					((IComponentInterface)alComponents[i]).MyFeature.Minimized = true;
 					switch (strPinLocation)
 					{
 						case "Top":

@@ -179,6 +179,8 @@ namespace Dashboard.Tests.Bar
 			{
 				ArrayList none = Rig.Components(mf, "outerComponentContainer1");
 				ComponentControl a = (ComponentControl)none[0], b = (ComponentControl)none[1];
+				Rig.Call(Rig.Get(b, "maxMinButton"), "OnClick", EventArgs.Empty);
+				Rig.Pump(() => Rig.Saved().igNonePin.ifFeature[2].Minimized, 5000);
 				Point ptOverA = a.PointToScreen(new Point(60, 40));
 				Rig.Call(b, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 5, 0));
 				Rig.Call(b, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 20, 15, 0));
@@ -190,9 +192,10 @@ namespace Dashboard.Tests.Bar
 				Assert.Equal(b.Parent.PointToScreen(b.Location), b.PointToScreen(Point.Empty));
 
 				Assert.Equal(new object[] { b, a }, none.ToArray());
-				Assert.Equal(new int[] { 0, 100 }, new int[] { b.Top, a.Top });
-				// The entry of a file that failed to load keeps its place.
+				Assert.Equal(new int[] { 0, b.Height }, new int[] { b.Top, a.Top });
+				// The entry of a file that failed to load keeps its place, the minimized one its state.
 				Assert.Equal(new string[] { Rig.Id + "Gone.dll", Rig.B, Rig.A }, Names(Rig.Saved().igNonePin.ifFeature));
+				Assert.True(Rig.Saved().igNonePin.ifFeature[1].Minimized);
 			}
 			finally { Done(mf); }
 		}
