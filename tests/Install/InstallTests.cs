@@ -119,6 +119,19 @@ namespace Dashboard.Tests.Install
 		}
 
 		[Fact]
+		public void P1_AFileListedWithFoldersIsWrittenIntoItsInstallFolder()
+		{
+			string strPackage = Package(false);
+			File.WriteAllText(strPackage, File.ReadAllText(strPackage).Replace("filename=\"" + strName + ".png\"", "filename=\"..\\Images\\" + strName + ".png\""));
+			using (Answer(DialogResult.OK, DialogResult.OK))
+				ComponentInstall.InstallFromFileWithDialog(strPackage);
+
+			Assert.Equal(new[] { "Greeter/Me", "Install Done" }, lSeen);
+			Assert.True(File.Exists(Path.Combine(strComponents, strName + ".png")));
+			Assert.False(File.Exists(Path.Combine(strImages, strName + ".png")));
+		}
+
+		[Fact]
 		public void P2_LinkDownloadsWithTheProgressFormAndInstalls()
 		{
 			string strPackage = Package(false);
@@ -173,7 +186,7 @@ namespace Dashboard.Tests.Install
 		}
 
 		[Fact]
-		public void InvalidFileAndFailedDownloadGetTheInvalidMessage()
+		public void InvalidFileGetsTheInvalidMessageAndAFailedDownloadIsNotInstalled()
 		{
 			string strInvalid = Path.Combine(strDir, "invalid.pimsxml");
 			File.WriteAllText(strInvalid, "not a package");
@@ -183,7 +196,7 @@ namespace Dashboard.Tests.Install
 				ComponentInstall.InstallFromInternet("pims://127.0.0.1:" + nPort + "/none.pimsxml");
 			}
 
-			Assert.Equal(new[] { "Invalid PimsXml file", "Install Dashboard Component", "Invalid PimsXml file" }, lSeen);
+			Assert.Equal(new[] { "Invalid PimsXml file", "Install Dashboard Component", "Download Failed" }, lSeen);
 			Assert.Empty(Prefs().igNonePin.ifFeature ?? new InstalledFeature[0]);
 		}
 

@@ -134,6 +134,7 @@ namespace QuaviLor.Dashboard.Installer
             Refresh();
             new Thread(new ThreadStart(StartTimer)).Start();
             theEvent.WaitOne();
+            mainTimer.Dispose();
         }
 
         private void StartTimer()
@@ -175,7 +176,9 @@ namespace QuaviLor.Dashboard.Installer
             else
                 strFile = strLocalFile;
 
-            DownloadFile(strServer,strUrl,strFile,new InitializeDownloadHandler(InitializeDownload),new ProgressHandler(Progress),new CompleteHandler(Complete));
+            // Complete closes the form; its result tells the caller whether the file arrived.
+            if(DownloadFile(strServer,strUrl,strFile,new InitializeDownloadHandler(InitializeDownload),new ProgressHandler(Progress),new CompleteHandler(Complete))==0)
+                DialogResult = DialogResult.OK;
         }
 
         private void timer2_Tick(object sender, System.EventArgs e)

@@ -169,7 +169,8 @@ namespace QuaviLor.Dashboard.Installer
                 for(int i=0;i<p.NumberOfFiles;i++)
                 {
                     string FilePath = p.GetFileFolder(i);
-                    string FileToRead = p.GetFileName(i);
+                    // Only the name is kept, so each file is written inside its install folder.
+                    string FileToRead = Path.GetFileName(p.GetFileName(i));
 
                     if (FilePath =="Components")
                     {
@@ -266,7 +267,8 @@ namespace QuaviLor.Dashboard.Installer
                     }
                     MessageBox.Show("Component installation is complete.","Install Done",MessageBoxButtons.OK,MessageBoxIcon.Information);
                 }
-                else
+                else if(!bIgnore || bFirstRun)
+                    // The running bar loads the last unpinned feature, so it is told only when one was added.
                     SendMessage(Convert.ToInt32(lHandle), 1024,ComponentInfo.igNonePin.ifFeature.Length-1, bNeedBoot);
             }
             
@@ -333,8 +335,10 @@ namespace QuaviLor.Dashboard.Installer
             {
                 ComponentDownloadForm dl = new ComponentDownloadForm();
                 dl.ComponentUrl = URL;
-                dl.ShowDialog();
-                InstallFromFileWithDialog(Path.GetTempPath() + "newcomponent.pimsxml");
+                if(dl.ShowDialog()==DialogResult.OK)
+                    InstallFromFileWithDialog(Path.GetTempPath() + "newcomponent.pimsxml");
+                else
+                    MessageBox.Show("Dashboard could not download the component. Nothing was installed.","Download Failed",MessageBoxButtons.OK,MessageBoxIcon.Information);
             }
             else if(d==DialogResult.Retry)
             {
