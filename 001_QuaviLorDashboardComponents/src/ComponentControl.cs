@@ -145,16 +145,18 @@ namespace QuaviLor.Dashboard.Components {
         #region Control Overloading
         /// <summary>
         /// This must run before any animation. It creates the max/min button and sets both timers
-        /// to tick every 20 ms.
+        /// to tick every 20 ms, on this control's thread.
         /// </summary>
         public virtual void InitializeControl() {
             InitializeMaxMinButton();
             maxMinTimer.AutoReset = true;
             maxMinTimer.Interval = 20;
+            maxMinTimer.SynchronizingObject = this;
             maxMinTimer.Elapsed += new System.Timers.ElapsedEventHandler(maxMinTimer_Elapsed);
 
             resizeTimer.AutoReset = true;
             resizeTimer.Interval = 20;
+            resizeTimer.SynchronizingObject = this;
             resizeTimer.Elapsed += new System.Timers.ElapsedEventHandler(resizeTimer_Elapsed);
         }
 
@@ -385,8 +387,14 @@ namespace QuaviLor.Dashboard.Components {
         protected void ResizeComponentTo(int NewHeight) {
                // Stopping first keeps an earlier resize from running on toward an old target.
                resizeTimer.Stop();
-            if (Height == NewHeight)
+            if (Height == NewHeight) {
+                // A resize stopped on its way leaves no tick to clear its direction, so it is
+                // cleared here.
+                if (ResizeHeight != -1)
+                    MovingDirection = MovingDirectionEnum.None;
+                ResizeHeight = -1;
                 return;
+            }
 
             if (bClosed) {
                 // While collapsed, the height is not changed. It is only remembered, so the next
@@ -466,6 +474,8 @@ namespace QuaviLor.Dashboard.Components {
             if (bSuppressContainerCalls)
                 return;
 
+            // A drag is measured from here.
+            ptLastDown = new Point(e.X, e.Y);
             if (e.Button == MouseButtons.Right && thisComponentMenu != null) {
                 try {
                     thisComponentMenu.Show(this, new Point(e.X, e.Y));
@@ -484,83 +494,82 @@ namespace QuaviLor.Dashboard.Components {
                 return;
 
             // Everything is drawn to an off-screen bitmap and then copied to the control in one
-            // call.
-            Bitmap bmpPrintBuffer = new Bitmap(Width, Height);
-
-            Graphics grpPrintBuffer = Graphics.FromImage(bmpPrintBuffer);
-
-            SolidBrush sbTextBrush = new SolidBrush(v2colTextColor);
-            SolidBrush sbTitleBrush = new SolidBrush(v2colTitleColor);
-            Pen penOutlineColor = new Pen(v2colTextColor);
-
-            // Without a usable title bar bitmap nothing is drawn at all, including the title and
-            // icon.
-            try {
-                grpPrintBuffer.DrawImage(v2bmpComponentTitleBar, // Component Header in general
-                    0, 0, Width, v2bmpComponentTitleBar.Height);
-            } catch (NullReferenceException) {
-                return;
-            } catch (InvalidOperationException) {
-                return;
-            }
-
-            try {
-                // The tiles start just below the title bar and step by the background bitmap's
-                // height, but each one is drawn only 3 px tall and stretched to the full width.
-                // The loop runs one step past Height so the bottom edge is covered. For example,
-                // with a 20 px title bar, 10 px tiles and Height 45, tiles are drawn at 20, 30, 40
-                // and 50.
-                for (int i = v2bmpComponentTitleBar.Height; i < Height + v2bmpComponentBackground.Height; i += v2bmpComponentBackground.Height) {
-                    grpPrintBuffer.DrawImage(v2bmpComponentBackground,
-                        0, i, Width, 3);
+            // call. The bitmap and the drawing tools are released when the paint ends.
+            using (Bitmap bmpPrintBuffer = new Bitmap(Width, Height))
+            using (Graphics grpPrintBuffer = Graphics.FromImage(bmpPrintBuffer))
+            using (SolidBrush sbTextBrush = new SolidBrush(v2colTextColor))
+            using (SolidBrush sbTitleBrush = new SolidBrush(v2colTitleColor))
+            using (Pen penOutlineColor = new Pen(v2colTextColor)) {
+                // Without a usable title bar bitmap nothing is drawn at all, including the title and
+                // icon.
+                try {
+                    grpPrintBuffer.DrawImage(v2bmpComponentTitleBar, // Component Header in general
+                        0, 0, Width, v2bmpComponentTitleBar.Height);
+                } catch (NullReferenceException) {
+                    return;
+                } catch (InvalidOperationException) {
+                    return;
                 }
-            }
-            catch (InvalidOperationException) { // The background bmp is gone!
-            }
 
-            // The title starts at x = 24, which leaves room for the 16 px icon drawn at x = 4.
-            grpPrintBuffer.DrawString(strTitle, ComponentFont, sbTitleBrush, 24, 2);
+                try {
+                    // The tiles start just below the title bar and step by the background bitmap's
+                    // height, each one drawn at that height and stretched to the full width.
+                    // The loop runs one step past Height so the bottom edge is covered. For example,
+                    // with a 20 px title bar, 10 px tiles and Height 45, tiles are drawn at 20, 30, 40
+                    // and 50.
+                    for (int i = v2bmpComponentTitleBar.Height; i < Height + v2bmpComponentBackground.Height; i += v2bmpComponentBackground.Height) {
+                        grpPrintBuffer.DrawImage(v2bmpComponentBackground,
+                            0, i, Width, v2bmpComponentBackground.Height);
+                    }
+                }
+                catch (InvalidOperationException) { // The background bmp is gone!
+                }
 
-            // Only draw an icon if one is set
-            if (alIcons.Count == 0) {
-                // Attributes are read only while no icon is cached. After that, the first icon
-                // found is reused on every paint.
-                object[] att = GetType().GetCustomAttributes(false);
+                // The title starts at x = 24, which leaves room for the 16 px icon drawn at x = 4.
+                grpPrintBuffer.DrawString(strTitle, ComponentFont, sbTitleBrush, 24, 2);
 
-                if (att != null) {
-                    foreach (object cAtrib in att) {
-                        if (cAtrib is ComponentIconAttribute) {
-                            alIcons.Add(((ComponentIconAttribute)cAtrib).Value);
-                            // If several icon attributes are present, the format comes from the
-                            // last one, while the icon drawn is the first.
-                            iconFormat = ((ComponentIconAttribute)cAtrib).Format;
+                // Only draw an icon if one is set
+                if (alIcons.Count == 0) {
+                    // Attributes are read only while no icon is cached. After that, the first icon
+                    // found is reused on every paint.
+                    object[] att = GetType().GetCustomAttributes(false);
+
+                    if (att != null) {
+                        foreach (object cAtrib in att) {
+                            if (cAtrib is ComponentIconAttribute) {
+                                alIcons.Add(((ComponentIconAttribute)cAtrib).Value);
+                                // If several icon attributes are present, the format comes from the
+                                // last one, while the icon drawn is the first.
+                                iconFormat = ((ComponentIconAttribute)cAtrib).Format;
+                            }
                         }
                     }
                 }
-            }
 
-            if (alIcons.Count > 0) {
-                if (alIcons[0] is Bitmap) {
-                    // For Bmp icons, fuchsia pixels are treated as transparent.
-                    if (iconFormat == ImageFormat.Bmp) {
-                        ImageAttributes imageAttr = new ImageAttributes();
-                        imageAttr.SetColorKey(Color.Fuchsia, Color.Fuchsia); 
+                if (alIcons.Count > 0) {
+                    if (alIcons[0] is Bitmap) {
+                        // For Bmp icons, fuchsia pixels are treated as transparent.
+                        if (iconFormat == ImageFormat.Bmp) {
+                            using (ImageAttributes imageAttr = new ImageAttributes()) {
+                                imageAttr.SetColorKey(Color.Fuchsia, Color.Fuchsia); 
 
-                        grpPrintBuffer.DrawImage((alIcons[0] as Bitmap), 
-                            new Rectangle(4, 2, 16, 16),
-                            0, 0, 16, 16, GraphicsUnit.Pixel, imageAttr);
+                                grpPrintBuffer.DrawImage((alIcons[0] as Bitmap), 
+                                    new Rectangle(4, 2, 16, 16),
+                                    0, 0, 16, 16, GraphicsUnit.Pixel, imageAttr);
+                            }
+                        }
+                        else {
+                            grpPrintBuffer.DrawImage(alIcons[0] as Bitmap, 4, 2, 16, 16);
+                        }
                     }
-                    else {
-                        grpPrintBuffer.DrawImage(alIcons[0] as Bitmap, 4, 2, 16, 16);
+                    else if (alIcons[0] is Icon) {
+                        grpPrintBuffer.DrawIcon(alIcons[0] as Icon,
+                            new Rectangle(4, 2, 16, 16));
                     }
                 }
-                else if (alIcons[0] is Icon) {
-                    grpPrintBuffer.DrawIcon(alIcons[0] as Icon,
-                        new Rectangle(4, 2, 16, 16));
-                }
-            }
 
-            e.Graphics.DrawImage(bmpPrintBuffer, 0, 0);
+                e.Graphics.DrawImage(bmpPrintBuffer, 0, 0);
+            }
             return;
         }
         #endregion
@@ -767,7 +776,8 @@ namespace QuaviLor.Dashboard.Components {
 
                     Invalidate();
                     Refresh();
-                    ((IMainForm)Parent).ComponentResizeDone();
+                    if (!bSuppressContainerCalls)
+                        ((IMainForm)Parent).ComponentResizeDone();
                 }
                 else {
                     Height += 2;
@@ -786,7 +796,8 @@ namespace QuaviLor.Dashboard.Components {
 
                     Invalidate();
                     Refresh();
-                    ((IMainForm)Parent).ComponentResizeDone();
+                    if (!bSuppressContainerCalls)
+                        ((IMainForm)Parent).ComponentResizeDone();
                 }
                 else {
                     Height -= 2;

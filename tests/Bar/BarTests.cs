@@ -137,12 +137,16 @@ namespace Dashboard.Tests.Bar
 			{
 				ArrayList none = Rig.Components(mf, "outerComponentContainer1");
 				ComponentControl a = (ComponentControl)none[0], b = (ComponentControl)none[1];
+				bool bOffThread = false;
+				a.Invalidated += delegate { bOffThread |= a.InvokeRequired; };
 				Rig.Call(Rig.Get(a, "maxMinButton"), "OnClick", EventArgs.Empty);
 				Rig.Pump(() => Rig.Saved().igNonePin.ifFeature[0].Minimized, 5000);
 				Assert.True(a.Height <= 19);
 				Rig.Call(Rig.Get(a, "maxMinButton"), "OnClick", EventArgs.Empty);
 				Rig.Pump(() => !Rig.Saved().igNonePin.ifFeature[0].Minimized, 5000);
 				Assert.True(a.Height >= 100);
+				// The animation's ticks run on the bar's own thread.
+				Assert.False(bOffThread);
 
 				Menu(a, "Pin Component").MenuItems[0].PerformClick();
 				Assert.Same(a, Rig.Components(mf, "componentContainer1")[0]);
@@ -172,6 +176,10 @@ namespace Dashboard.Tests.Bar
 				ArrayList none = Rig.Components(mf, "outerComponentContainer1");
 				ComponentControl a = (ComponentControl)none[0], b = (ComponentControl)none[1];
 				Point ptOverA = a.PointToScreen(new Point(60, 40));
+				// A slight move from where the button went down is no drag.
+				Rig.Call(b, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 60, 40, 0));
+				Rig.Call(b, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 62, 41, 0));
+				Assert.False(b.BeingDragged);
 				Rig.Call(b, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 5, 0));
 				Rig.Call(b, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 20, 15, 0));
 				Assert.True(b.BeingDragged);
