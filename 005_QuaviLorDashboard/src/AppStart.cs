@@ -27,8 +27,9 @@ namespace QuaviLor.Dashboard
 			if (!Directory.Exists(compPrefDir))
 				Directory.CreateDirectory(compPrefDir);
 
-			RegistryKey dbkey = Registry.CurrentUser.OpenSubKey("Software\\STOP Network Productions\\Dashboard", true);
-			String firstRun = dbkey.GetValue("FirstRun").ToString();
+			// Without the installer's key or value this is a first run, which writes them.
+			RegistryKey dbkey = Registry.CurrentUser.CreateSubKey("Software\\STOP Network Productions\\Dashboard");
+			String firstRun = dbkey.GetValue("FirstRun", "true").ToString();
 			PrefsClass prefs;
 
 			if (firstRun == "true")
@@ -75,8 +76,8 @@ namespace QuaviLor.Dashboard
 
 			try
 			{
-				// A missing or non-numeric first argument skips the delay and starts the main
-				// program directly with the same arguments.
+				// A missing or non-numeric first argument, or one too large for an int, skips the
+				// delay and starts the main program directly with the same arguments.
 				delayTime = Convert.ToInt32(args[0]);
 			}
 			catch (IndexOutOfRangeException)
@@ -89,12 +90,17 @@ namespace QuaviLor.Dashboard
 				StartApplication(args);
 				return;
 			}
+			catch (OverflowException)
+			{
+				StartApplication(args);
+				return;
+			}
 
 			// One-shot: without AutoReset false the relaunch would fire on every interval.
 			mainTimer.AutoReset = false;
 			// The first argument is the delay in milliseconds; e.g. "5000" waits five seconds
-			// before relaunching.
-			mainTimer.Interval = delayTime;
+			// before relaunching, and 0 or less relaunches at once.
+			mainTimer.Interval = Math.Max(delayTime, 1);
 			mainTimer.Elapsed += new ElapsedEventHandler(mainTimer_Elapsed);
 			mainTimer.Start();
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Threading;
+using Microsoft.Win32;
 using QuaviLor.Dashboard;
 using Xunit;
 
@@ -111,6 +112,20 @@ class Driver
 			Assert.DoesNotContain("item ", strOut);
 			Assert.Equal(2, Rig.Saved().Version);
 			Assert.True(Rig.Saved().igNonePin.ifFeature == null || Rig.Saved().igNonePin.ifFeature.Length == 0);
+			Assert.Contains("dbstart.exe", relaunched);
+		}
+
+		[Fact]
+		public void WithoutTheInstallersKeyTheStartIsAFirstRunThatKeepsCurrentPrefs()
+		{
+			Rig.Prefs(new string[0], new string[] { Rig.A }, new string[0]);
+			Registry.CurrentUser.DeleteSubKeyTree(@"Software\STOP Network Productions\Dashboard");
+			List<string> relaunched = new List<string>();
+			string strOut = Run(relaunched, "dbstart", "", "100");
+			Rig.FirstRun("false");
+
+			Assert.DoesNotContain("dialog", strOut);
+			Assert.Equal(new string[] { Rig.A }, Array.ConvertAll(Rig.Saved().igNonePin.ifFeature, f => f.DLLName));
 			Assert.Contains("dbstart.exe", relaunched);
 		}
 
