@@ -40,7 +40,7 @@ namespace QuaviLor.Dashboard.EmailChecker
 		[DllImport("QuaviLor.Email.POP3.dll")]
 		public static extern void ReceiveEmailWithDialog(string Username, string Password, string Host, string Port, bool DeleteOnReceive);
 		[DllImport("winmm.dll")]
-		public static extern long PlaySound(string lpszName, long hModule, long dwFlags);
+		public static extern bool PlaySound(string lpszName, IntPtr hModule, uint dwFlags);
 		#endregion
 
 		#region Component Designer Variables
@@ -389,11 +389,15 @@ namespace QuaviLor.Dashboard.EmailChecker
 			EmailCheckerPrefs localPrefs = new EmailCheckerPrefs();
 			localPrefs.Deserialize();
 
-			AccountClass thisAccount = localPrefs.theData.FindAccount(comboBox1.SelectedItem.ToString());
+			// The account shown on label1: it keeps its name when a preferences change has cleared
+			// the list's selection.
+			AccountClass thisAccount = localPrefs.theData.FindAccount(label1.Text);
 
 			if (thisAccount == null)
 			{
 				MessageBox.Show("An error occurred checking your mail account.", "Unknown Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
+				// The link was detached for the download; it is attached again.
+				label2.LinkClicked += new LinkLabelLinkClickedEventHandler(this.label2_LinkClicked);
 			}
 			else
 			{
@@ -596,6 +600,10 @@ namespace QuaviLor.Dashboard.EmailChecker
 
 		private void CheckForNewMessages()
 		{
+			// While suspended no server is contacted and no alert is given; the ticks go on, so
+			// checks resume with the component.
+			if(bSuspended == true) return;
+
 			EmailCheckerPrefs formPrefs = new EmailCheckerPrefs();
 			formPrefs.Deserialize();
 
@@ -640,7 +648,8 @@ namespace QuaviLor.Dashboard.EmailChecker
 						ShowNewMessagesAlert(nCumulativeMessages, nCumulativeMessages);
 					
 					if(formPrefs.theData.PlaySound)
-						PlaySound(System.IO.Path.GetTempPath() + "mmessage.wav", 0, 0x20000);
+						// SND_FILENAME | SND_ASYNC: the sound plays while the bar goes on.
+						PlaySound(System.IO.Path.GetTempPath() + "mmessage.wav", IntPtr.Zero, 0x20001);
 				}
 				// Stored after the alert decision, so the next tick compares against this total.
 				nLastMessages = nCumulativeMessages;

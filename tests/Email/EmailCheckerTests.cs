@@ -134,6 +134,9 @@ namespace Dashboard.Tests.Email
 			c.SuspendComponent();
 			Select(c, 0);
 			Assert.Equal("Checking...", c.Controls["label2"].Text);
+			// The periodic check gives no alert and no sound either.
+			Dashboard.Tests.Bar.Rig.Call(c, "CheckForNewMessages");
+			Assert.False(File.Exists(strSound));
 			c.ResumeComponent();
 			Select(c, 2);
 			Assert.Equal("0 Messages", c.Controls["label2"].Text);
@@ -155,13 +158,26 @@ namespace Dashboard.Tests.Email
 				Bar.Raise(f, "Click", EventArgs.Empty);
 			};
 			t.Start();
-			Dashboard.Tests.Bar.Rig.Pump(() => alerts.Count == 1, 20000);
+			string strPlayed = Dashboard.Tests.Bar.Rig.NativeOutput(() => Dashboard.Tests.Bar.Rig.Pump(() => alerts.Count == 1, 20000));
 			Assert.True(File.Exists(strSound));
+			// Played from the file without waiting for it to end (SND_FILENAME | SND_ASYNC).
+			Assert.Contains("mmessage.wav,flags=0x20001)", strPlayed);
 			pop3.Drop("003", "cy@mail.example", "ann@mail.example", "New", "body");
 			Dashboard.Tests.Bar.Rig.Pump(() => alerts.Count == 2 && c.Controls["label2"].Text == "3 Messages", 20000);
 			t.Stop();
 			Assert.Equal(new[] { "You have 2 new messages.", "You have 1 new messages." }, alerts);
 			Assert.Equal("3 Messages", c.Controls["label2"].Text);
+		}
+
+		[Fact]
+		public void AfterPreferencesTheCountStillListsTheShownAccountsMessages()
+		{
+			SavePrefs(300000, Account("Ann", "ann", "secret"));
+			EmailCheckerControl c = Start();
+			Bar.Steps(f => f.Close());
+			c.ShowPreferences();
+			Click((LinkLabel)c.Controls["label2"]);
+			Assert.Equal(2, c.Controls.OfType<LinkLabel>().Count(l => l.Tag is int));
 		}
 
 		[Fact]
