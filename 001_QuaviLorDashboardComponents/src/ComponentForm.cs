@@ -160,6 +160,10 @@ namespace QuaviLor.Dashboard.Components
 			}
 			catch(NullReferenceException nrge) {}
 			catch(ExternalException ee) {}
+			pen.Dispose();
+			brAlmostWhite.Dispose();
+			fnt.Dispose();
+			brWhite.Dispose();
 		}
 
 		private void closeButton_Click(object sender, System.EventArgs e)

@@ -148,9 +148,8 @@ namespace QuaviLor.Dashboard.PimsxmlCreator
 						
 						theDataWriter.Close();
 						
-						// The extension comparison is case-sensitive, so ".DLL" gets no support
-						// file.
-						if((Path.GetExtension(FilePath) == ".dll")|(Path.GetExtension(FilePath) == ".dul"))
+						// The extension comparison ignores case, so ".DLL" gets its support file too.
+						if((Path.GetExtension(FilePath).ToLower() == ".dll")|(Path.GetExtension(FilePath).ToLower() == ".dul"))
 						{
 								ExtraPimsXml extradata = new ExtraPimsXml();
 								
@@ -254,11 +253,11 @@ namespace QuaviLor.Dashboard.PimsxmlCreator
 				{
 						XmlSerializer theSerializer = new XmlSerializer(typeof(PimsxmlData));
 						
-						StreamReader theReader = new StreamReader(strFile);
-						
-						theData = (PimsxmlData)theSerializer.Deserialize(theReader);
-						
-						theReader.Close();
+						// The reader is closed also when the file does not deserialize.
+						using(StreamReader theReader = new StreamReader(strFile))
+						{
+								theData = (PimsxmlData)theSerializer.Deserialize(theReader);
+						}
 				}
 		}
 }

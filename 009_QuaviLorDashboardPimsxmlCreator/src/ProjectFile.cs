@@ -113,13 +113,14 @@ namespace QuaviLor.Dashboard.PimsxmlCreator
 						get{return strProjectFile;}
 				}
 				
-				/// <summary>
-				/// Unlike the other properties, setting MainFile does not mark the project dirty.
-				/// </summary>
 				public string MainFile
 				{
 						get{return theData.MainFile;}
-						set{theData.MainFile = value;}
+						set
+						{
+								theData.MainFile = value;
+								bIsDirty = true;
+						}
 				}
 				
 				public void LoadProject()
@@ -327,11 +328,11 @@ namespace QuaviLor.Dashboard.PimsxmlCreator
 				{
 						XmlSerializer theSerializer = new XmlSerializer(typeof(ProjectFileData));
 						
-						StreamReader theReader = new StreamReader(ProjectFile);
-						
-						theData = (ProjectFileData)theSerializer.Deserialize(theReader);
-						
-						theReader.Close();
+						// The reader is closed also when the file does not deserialize.
+						using(StreamReader theReader = new StreamReader(ProjectFile))
+						{
+								theData = (ProjectFileData)theSerializer.Deserialize(theReader);
+						}
 				}
 		}
 }

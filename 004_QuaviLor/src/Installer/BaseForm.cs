@@ -51,6 +51,7 @@ namespace QuaviLor.Installer
 
             SolidBrush sWhite = new SolidBrush(Color.White);
             SolidBrush sSilver = new SolidBrush(Color.Silver);
+            Font fnt = new Font("Microsoft Sans Serif", Convert.ToSingle(8.25));
 
 
             e.Graphics.DrawLine(pHighlight,new PointF(0,63),new PointF(this.Width,63));
@@ -58,11 +59,17 @@ namespace QuaviLor.Installer
 
             e.Graphics.FillRectangle(sWhite,0,0,this.Width,63);
 
-            e.Graphics.DrawString("MELLANO Software Install",new Font("Microsoft Sans Serif", Convert.ToSingle(8.25)),sWhite,new PointF(8,304));
-            e.Graphics.DrawString("MELLANO Software Install",new Font("Microsoft Sans Serif", Convert.ToSingle(8.25)),sSilver,new PointF(8,303));
+            e.Graphics.DrawString("MELLANO Software Install",fnt,sWhite,new PointF(8,304));
+            e.Graphics.DrawString("MELLANO Software Install",fnt,sSilver,new PointF(8,303));
 
             e.Graphics.DrawLine(pHighlight,new PointF(115,310),new PointF(this.Width-20,310));
             e.Graphics.DrawLine(pShadow,new PointF(115,311),new PointF(this.Width-20,311));
+
+            pHighlight.Dispose();
+            pShadow.Dispose();
+            sWhite.Dispose();
+            sSilver.Dispose();
+            fnt.Dispose();
         }
 	}
 }
