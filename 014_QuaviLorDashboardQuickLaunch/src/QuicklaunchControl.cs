@@ -363,9 +363,9 @@ namespace QuaviLor.Dashboard.QuickLaunch
 			try
 			{
 				// Taken before the loop, so if Shortcut is null the count stays 0 and every button
-				// is hidden below.
-				nNumButtons = pcPrefs.Shortcut.Length;
-				for (int i = 0; i < pcPrefs.Shortcut.Length; i++)
+				// is hidden below. Only the first 50 shortcuts get a button, the size of the pool.
+				nNumButtons = Math.Min(pcPrefs.Shortcut.Length, 50);
+				for (int i = 0; i < nNumButtons; i++)
 				{
 					//If a folder shortcut test for a folder icon
 					if(pcPrefs.Shortcut[i].Icon == "DefaultFolderIcon")
@@ -433,8 +433,9 @@ namespace QuaviLor.Dashboard.QuickLaunch
 			int nNumButtons = 0;
 			try
 			{
-				nNumButtons = pcPrefs.Shortcut.Length;
-				for (int i = 0; i < pcPrefs.Shortcut.Length; i++)
+				// Only the first 50 shortcuts get a button, the size of the pool.
+				nNumButtons = Math.Min(pcPrefs.Shortcut.Length, 50);
+				for (int i = 0; i < nNumButtons; i++)
 				{
 					//If a folder shortcut test for a folder icon
 					if(pcPrefs.Shortcut[i].Icon == "DefaultFolderIcon")

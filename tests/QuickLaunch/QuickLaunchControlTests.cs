@@ -93,6 +93,19 @@ namespace Dashboard.Tests.QuickLaunch
 		}
 
 		[Fact]
+		public void MoreShortcutsThanButtonsShowTheFirstFifty()
+		{
+			ShortCutClass[] s = new ShortCutClass[51];
+			for (int i = 0; i < s.Length; i++)
+				s[i] = Shortcut("S" + i, strWork);
+			Save(s);
+			QuickLaunchControl c = NewControl();
+			Assert.Equal("S49", Field<ComponentButton[]>(c, "launchButton")[49].Text);
+			Assert.Equal(21 + 50 * 19, c.Height);
+			Assert.Equal(51, Saved().Shortcut.Length);
+		}
+
+		[Fact]
 		public void ShortcutMenuEditsChangesTheIconAndDeletes()
 		{
 			string strIcon = Path.Combine(strWork, "new.ico");
