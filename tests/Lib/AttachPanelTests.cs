@@ -74,6 +74,22 @@ namespace Dashboard.Tests.Lib
 		}
 
 		[Fact]
+		public void LinkLeavesATempFileOfTheSameNameAlone()
+		{
+			string strTemp = Path.Combine(Path.GetTempPath(), "libtests-" + Guid.NewGuid().ToString("N") + ".txt");
+			File.WriteAllText(strTemp, "kept");
+			try
+			{
+				Assert.NotNull(new AttachLink("/mail/" + Path.GetFileName(strTemp)).Icon);
+				Assert.Equal("kept", File.ReadAllText(strTemp));
+			}
+			finally
+			{
+				File.Delete(strTemp);
+			}
+		}
+
+		[Fact]
 		public void ExtractIconUsesTheIcoTheFolderOrTheApplicationIcon()
 		{
 			string strDir = Path.Combine(Path.GetTempPath(), "libtests-" + Guid.NewGuid().ToString("N"));

@@ -40,9 +40,9 @@ namespace QuaviLor.Prospect.UI.Controls.AttachPanel
             // different folders show the same text.
             strText = System.IO.Path.GetFileName(Filename);
             // Get temp directory and create empty temp file
-            string strTempFile = System.IO.Path.GetTempPath() + strText;
-            // The shell icon is taken by file extension, so a throwaway file with the same name is
-            // written to the temp folder just to query it and deleted again.
+            string strTempFile = System.IO.Path.GetTempPath() + Guid.NewGuid().ToString("N") + System.IO.Path.GetExtension(strText);
+            // The shell icon is taken by file extension, so a throwaway file of a new name with the
+            // same extension is written to the temp folder just to query it and deleted again.
             StreamWriter sw = new StreamWriter(strTempFile);
             sw.WriteLine("");
             sw.Close();
