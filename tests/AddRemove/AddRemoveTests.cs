@@ -178,5 +178,16 @@ namespace Dashboard.Tests.AddRemove
 			Assert.Equal(c.B, Path.GetFileName((string)Assert.Single(f.NewComponents)));
 			Assert.False(f.Visible);
 		}
+
+		[Fact]
+		public void InstallNewClosedWhileItScansClosesItsWaitForm()
+		{
+			EnumComponentsForm f = new EnumComponentsForm();
+			f.FormPrefs = Components.Prefs(c.A);
+			f.Show();
+			// Closed before the scan can add its first row
+			f.Close();
+			Components.Until(() => !Components.Open<PleaseWaitForm>());
+		}
 	}
 }

@@ -259,8 +259,16 @@ namespace QuaviLor.Dashboard.UI
 						
 						object[] args = {newItem};	
 						// This runs on the worker thread, so the item is marshalled to the thread
-						// that owns listView1. Invoke blocks until it has been added.
-						this.Invoke(addItemDelegate, args);
+						// that owns listView1. Invoke blocks until it has been added; it throws
+						// once the dialog is closed, and the scan stops.
+						try 
+						{
+							this.Invoke(addItemDelegate, args);
+						} 
+						catch (InvalidOperationException) 
+						{
+							break;
+						}
 				
 					}
 				} 
@@ -293,12 +301,20 @@ namespace QuaviLor.Dashboard.UI
 
 					AddListItemDelegate			addItemDelegate = new AddListItemDelegate(this.AddListItem);
 					object[] args = {newItem};	
-					this.Invoke(addItemDelegate, args);
+					try 
+					{
+						this.Invoke(addItemDelegate, args);
+					} 
+					catch (InvalidOperationException) 
+					{
+						break;
+					}
 				}
 			}
 			AppDomain.Unload(EnumDomain);
 			
-			this.Invoke(new MethodInvoker(pw.Close));
+			// Through the wait form itself, which is still open when the dialog is not.
+			pw.Invoke(new MethodInvoker(pw.Close));
 		}
 		#endregion
 
