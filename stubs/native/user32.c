@@ -4,6 +4,7 @@
  * message, so the target form's WndProc gets Msg/WParam/LParam (asynchronously). */
 #include <X11/Xlib.h>
 #include <X11/Xatom.h>
+#include <dlfcn.h>
 #include <pthread.h>
 #include <stdio.h>
 #include <string.h>
@@ -204,4 +205,13 @@ int ExitWindowsEx(int flags, int reason)
 	printf("user32: ExitWindowsEx(flags=%d,reason=%d)\n", flags, reason);
 	fflush(stdout);
 	return 1;
+}
+
+/* An icon handle from Mono's Bitmap.GetHicon is a GDI+ image, which libgdiplus releases. */
+int DestroyIcon(void *hIcon)
+{
+	static int (*dispose)(void *);
+	if (!dispose)
+		dispose = (int (*)(void *))dlsym(dlopen("libgdiplus.so.0", RTLD_LAZY), "GdipDisposeImage");
+	return dispose && dispose(hIcon) == 0;
 }

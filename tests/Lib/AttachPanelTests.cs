@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using QuaviLor.Classes;
 using QuaviLor.Prospect.UI.Controls.AttachPanel;
@@ -119,6 +120,31 @@ namespace Dashboard.Tests.Lib
 			{
 				Directory.Delete(strDir, true);
 			}
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		struct MallInfo2 { public UIntPtr arena, ordblks, smblks, hblks, hblkhd, usmblks, fsmblks, uordblks, fordblks, keepcost; }
+
+		[DllImport("libc")]
+		static extern MallInfo2 mallinfo2();
+
+		/// <summary>Bytes in use on the native heap, where GDI+ keeps images and icons.</summary>
+		static long NativeHeap()
+		{
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+			return (long)mallinfo2().uordblks.ToUInt64();
+		}
+
+		[Fact]
+		public void ExtractIconReleasesTheHandleItMakes()
+		{
+			Shell32.ExtractIcon("none.txt", IconSize.Large).Dispose();
+			long lBefore = NativeHeap();
+			// A leaked 32x32 handle holds at least its 4 KB of pixels
+			for (int i = 0; i < 1000; i++)
+				Shell32.ExtractIcon("none.txt", IconSize.Large).Dispose();
+			Assert.InRange(NativeHeap() - lBefore, long.MinValue, 1000 * 1024);
 		}
 
 		[Fact]

@@ -93,6 +93,9 @@ namespace QuaviLor.Classes
 		[DllImport("shell32.dll")]
 		public static extern int SHFileOperation(ref SHFILEOPSTRUCT lpFileOp);
 
+		[DllImport("user32.dll")]
+		public static extern bool DestroyIcon(IntPtr hIcon);
+
 		public static bool CopyFiles(IntPtr hOwnerWnd, string[] strFiles, string strDestination) 
 		{
 			SHFILEOPSTRUCT shfos = new SHFILEOPSTRUCT();
@@ -184,10 +187,13 @@ namespace QuaviLor.Classes
 				suImage = SHGFI_SMALLICON;
 		
 			// There is no shell here: the icon comes from ExtractIcon(string), at the asked size.
+			// The icon keeps a copy of the handle GetHicon makes, which is then destroyed.
 			try 
 			{
 				int nSize = (suImage == SHGFI_LARGEICON) ? 32 : 16;
-				res = Icon.FromHandle(new Bitmap(ExtractIcon(strFileName).ToBitmap(), nSize, nSize).GetHicon());
+				IntPtr hIcon = new Bitmap(ExtractIcon(strFileName).ToBitmap(), nSize, nSize).GetHicon();
+				res = (Icon)Icon.FromHandle(hIcon).Clone();
+				DestroyIcon(hIcon);
 			} 
 			catch (ArgumentException)
 			{
