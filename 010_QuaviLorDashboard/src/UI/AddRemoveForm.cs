@@ -197,6 +197,9 @@ namespace QuaviLor.Dashboard.UI
 
 		private void InitializeComponents()
 		{
+			// The old items' links and Remove buttons are child controls of the list box.
+			for (int i = 0; i < this.assemblyListBox1.Items.Count; i++)
+				((AssemblyObject)this.assemblyListBox1.Items[i]).Dispose();
 			this.assemblyListBox1.Items.Clear();
 			
 			waitForm = new PleaseWaitForm();
@@ -254,10 +257,8 @@ namespace QuaviLor.Dashboard.UI
 
 			//get the dash window
 			uint windowUInt32 = FindWindow(null, "Codename: Dashboard" );
-			// FindWindow returns 0 when the dashboard window isn't open. Then nothing is saved and
-			// the list isn't refreshed.
-			if (windowUInt32 == 0)
-				return;
+			// FindWindow returns 0 when the dashboard window isn't open. Then the pick is still
+			// saved and the list refreshed; only the message to the window is left out.
 
 			//update prefs (for now we'll put new stuff to the unpinned app bar)
 			tmpFormPrefs.igNonePin.AddFeature(strColl[0], 100, "Dashboard Component");
@@ -292,10 +293,13 @@ namespace QuaviLor.Dashboard.UI
 
 			// 1024 is WM_USER. The last argument is 1 when the loader reported the new component
 			// valid, and 0 otherwise.
-			if (!bValid)
-				SendMessage(Convert.ToInt32(windowUInt32), 1024, 0, 0);
-			else
-				SendMessage(Convert.ToInt32(windowUInt32), 1024, 0, 1);
+			if (windowUInt32 != 0)
+			{
+				if (!bValid)
+					SendMessage(Convert.ToInt32(windowUInt32), 1024, 0, 0);
+				else
+					SendMessage(Convert.ToInt32(windowUInt32), 1024, 0, 1);
+			}
 			
 
 			//then update ourselves

@@ -140,7 +140,7 @@ namespace QuaviLor.Dashboard.UI.AssemblyEnumerator
 				//draw title and description
 				e.Graphics.DrawString(strTitle, 
 					Font, 
-					new SolidBrush(SystemColors.ControlText), 
+					SystemBrushes.ControlText, 
 					e.Bounds.Left+20, 
 					e.Bounds.Top+2);
 
@@ -149,18 +149,19 @@ namespace QuaviLor.Dashboard.UI.AssemblyEnumerator
 			else
 			{
 				//draw a fill rect in selected bg color
-				e.Graphics.FillRectangle(new SolidBrush(SystemColors.Highlight),
+				e.Graphics.FillRectangle(SystemBrushes.Highlight,
 					e.Bounds.Left,
 					e.Bounds.Top,
 					e.Bounds.Width,
 					e.Bounds.Height);
 
 				//draw title and 2 more lines
-				e.Graphics.DrawString(strTitle, 			
-					new Font(Font.FontFamily, Font.Size, FontStyle.Bold), 
-					new SolidBrush(SystemColors.HighlightText), 
-					e.Bounds.Left+20, 
-					e.Bounds.Top+2);
+				using (Font fntBold = new Font(Font.FontFamily, Font.Size, FontStyle.Bold))
+					e.Graphics.DrawString(strTitle, 			
+						fntBold, 
+						SystemBrushes.HighlightText, 
+						e.Bounds.Left+20, 
+						e.Bounds.Top+2);
 
 				BackColor = SystemColors.Highlight;
 				// Links are real child controls, only moved and shown while their row is selected.
