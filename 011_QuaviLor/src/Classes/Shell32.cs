@@ -105,7 +105,7 @@ namespace QuaviLor.Classes
 			// The shell reads pTo as a list of names, so it must end with two null characters.
 			string strDest = strDestination + "\0" + "\0";
 			// The shell reads these buffers until a double null, which StringArrayToMultiString
-			// supplies. The buffers are allocated here and never freed.
+			// supplies. The buffers are freed once the operation has returned.
 			shfos.pFrom = Marshal.StringToHGlobalAnsi(strMulFiles);
 			shfos.pTo = Marshal.StringToHGlobalAnsi(strDest);
 			shfos.lpszProgressTitle = "Copying Files...";
@@ -117,6 +117,8 @@ namespace QuaviLor.Classes
 			
 			// Create the copy operation
 			int nResult = SHFileOperation(ref shfos);
+			Marshal.FreeHGlobal(shfos.pFrom);
+			Marshal.FreeHGlobal(shfos.pTo);
 			
 			// Success requires both a zero result and no operation cancelled by the user.
 			if((nResult == 0) && (shfos.fAnyOperationsAborted == 0))
@@ -141,6 +143,8 @@ namespace QuaviLor.Classes
 			
 			// Create the move operation
 			int nResult = SHFileOperation(ref shfos);
+			Marshal.FreeHGlobal(shfos.pFrom);
+			Marshal.FreeHGlobal(shfos.pTo);
 			
 			if((nResult == 0) && (shfos.fAnyOperationsAborted == 0))
 				return true;
@@ -166,6 +170,8 @@ namespace QuaviLor.Classes
 	
 			// Create the delete operation
 			int nResult = SHFileOperation(ref shfos);
+			Marshal.FreeHGlobal(shfos.pFrom);
+			Marshal.FreeHGlobal(shfos.pTo);
 	
 			if((nResult == 0) && (shfos.fAnyOperationsAborted == 0))
 				return true;

@@ -22,10 +22,9 @@ namespace QuaviLor.Email.Core
 				{
 					try
 					{
-						// SplitPos-1 drops the character before '<', expected to be a space, and
-						// quotes are stripped; when '<' is the first character this would throw,
-						// and the fallback returns the input.
-						tmp=FullAddress.Substring(0,SplitPos-1).Replace("\"","");
+						// The text before '<' without its trailing blanks, with quotes stripped
+						// ('<' as the first character is handled above).
+						tmp=FullAddress.Substring(0,SplitPos).TrimEnd().Replace("\"","");
 					}
 					catch (ArgumentOutOfRangeException)
 					{
@@ -41,10 +40,9 @@ namespace QuaviLor.Email.Core
 			int SplitPos1=FullAddress.IndexOf('<');
 			int SplitPos2=FullAddress.IndexOf('>');
 			string tmp;
-			// With only '>' present the text before it minus one character is kept, and '>' at
-			// position 0 throws.
+			// With only '>' present the text before it is kept.
 			if ((SplitPos1==-1&SplitPos2==-1)) tmp=FullAddress;
-			else if (SplitPos1==-1) tmp=FullAddress.Substring(0,SplitPos2-1);
+			else if (SplitPos1==-1) tmp=FullAddress.Substring(0,SplitPos2);
 			else if (SplitPos2==-1) tmp=FullAddress.Substring(SplitPos1+1,FullAddress.Length-(SplitPos1+1));
 			else tmp=FullAddress.Substring(SplitPos1+1,SplitPos2-SplitPos1-1);
 			return tmp;

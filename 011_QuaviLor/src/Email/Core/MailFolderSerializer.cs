@@ -24,8 +24,14 @@ namespace QuaviLor.Email.Core
 		{
 			XmlSerializer xs = new XmlSerializer(typeof(InnerMailFolder));
 			StreamReader sr = new StreamReader(strFile);
-			data = (InnerMailFolder)xs.Deserialize(sr);
-			sr.Close();
+			try
+			{
+				data = (InnerMailFolder)xs.Deserialize(sr);
+			}
+			finally
+			{
+				sr.Close();
+			}
 		}
 	}
 }

@@ -176,7 +176,7 @@ namespace QuaviLor.Prospect.UI.Controls.AttachPanel
 				{
 					// A link that does not fit in the remaining width starts a new row; a link
 					// wider than the panel still goes alone on its row.
-					if (((AttachLink)alLinks[i]).Width + newLeft>this.Width)
+					if ((newLeft>0) && (((AttachLink)alLinks[i]).Width + newLeft>this.Width))
 					{
 						newHeight+=((AttachLink)alLinks[i]).Height;
 						newLeft=0;

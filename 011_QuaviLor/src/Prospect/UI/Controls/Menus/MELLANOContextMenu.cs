@@ -82,6 +82,8 @@ namespace QuaviLor.Prospect.UI.Controls.Menus
 			// does not affect this bitmap.
 			LinearGradientBrush lgbBrush = new LinearGradientBrush(new Rectangle(0, 0, 500, nItemHeight), c1, c2, LinearGradientMode.Vertical);
 			g.FillRectangle(lgbBrush, 0, 0, 500, nItemHeight);
+			lgbBrush.Dispose();
+			g.Dispose();
 		}
 	}
 }

@@ -79,6 +79,8 @@ namespace QuaviLor.Prospect.UI.Controls.Menus
 			// bitmap.
 			LinearGradientBrush lgbBrush = new LinearGradientBrush(new Rectangle(0, 0, 500, nItemHeight), c1, c2, LinearGradientMode.Vertical);
 			g.FillRectangle(lgbBrush, 0, 0, 500, nItemHeight);
+			lgbBrush.Dispose();
+			g.Dispose();
 		}
 	}
 }

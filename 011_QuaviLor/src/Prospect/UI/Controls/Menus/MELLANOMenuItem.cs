@@ -108,12 +108,13 @@ namespace QuaviLor.Prospect.UI.Controls.Menus
 			if (strText == "-")
 			{
 				e.Graphics.FillRectangle
-					(new SolidBrush(Color.White), e.Bounds.Left, 
+					(Brushes.White, e.Bounds.Left, 
 					e.Bounds.Top, e.Bounds.Width, e.Bounds.Height);
-				e.Graphics.FillRectangle
-					(new SolidBrush(Parent.SideColor), e.Bounds.Left, 
-					e.Bounds.Top, e.Bounds.Left + 13, e.Bounds.Height);
-				e.Graphics.DrawLine(new Pen(Color.DarkGray), newRect.Left + 15, 
+				using (SolidBrush sbSide = new SolidBrush(Parent.SideColor))
+					e.Graphics.FillRectangle
+						(sbSide, e.Bounds.Left, 
+						e.Bounds.Top, e.Bounds.Left + 13, e.Bounds.Height);
+				e.Graphics.DrawLine(Pens.DarkGray, newRect.Left + 15, 
 					newRect.Top + 1, newRect.Width - 2, newRect.Top + 1);
 			}
 			else
@@ -128,55 +129,57 @@ namespace QuaviLor.Prospect.UI.Controls.Menus
 					{
 						// These stacked gradient strips, narrowing upward, draw a small shadow at
 						// the right edge of a selected top-level item.
-						e.Graphics.FillRectangle
-							(new LinearGradientBrush
+						using (LinearGradientBrush lgbShadow = new LinearGradientBrush
 							(new Rectangle(e.Bounds.Right-6, e.Bounds.Top+9, 5, 10),
-							SystemColors.ControlDark, SystemColors.Control, LinearGradientMode.Horizontal), new Rectangle(e.Bounds.Right-6, e.Bounds.Top+9, 5, 10));
-						e.Graphics.FillRectangle
-							(new LinearGradientBrush
+							SystemColors.ControlDark, SystemColors.Control, LinearGradientMode.Horizontal))
+							e.Graphics.FillRectangle(lgbShadow, new Rectangle(e.Bounds.Right-6, e.Bounds.Top+9, 5, 10));
+						using (LinearGradientBrush lgbShadow = new LinearGradientBrush
 							(new Rectangle(e.Bounds.Right-8, e.Bounds.Top+8, 7, 1),
-							SystemColors.ControlDark, SystemColors.Control, LinearGradientMode.Horizontal), new Rectangle(e.Bounds.Right-8, e.Bounds.Top+8, 7, 1));
-						e.Graphics.FillRectangle
-							(new LinearGradientBrush
+							SystemColors.ControlDark, SystemColors.Control, LinearGradientMode.Horizontal))
+							e.Graphics.FillRectangle(lgbShadow, new Rectangle(e.Bounds.Right-8, e.Bounds.Top+8, 7, 1));
+						using (LinearGradientBrush lgbShadow = new LinearGradientBrush
 							(new Rectangle(e.Bounds.Right-10, e.Bounds.Top+7, 9, 1),
-							SystemColors.ControlDark, SystemColors.Control, LinearGradientMode.Horizontal), new Rectangle(e.Bounds.Right-10, e.Bounds.Top+7, 9, 1));
-						e.Graphics.FillRectangle
-							(new LinearGradientBrush
+							SystemColors.ControlDark, SystemColors.Control, LinearGradientMode.Horizontal))
+							e.Graphics.FillRectangle(lgbShadow, new Rectangle(e.Bounds.Right-10, e.Bounds.Top+7, 9, 1));
+						using (LinearGradientBrush lgbShadow = new LinearGradientBrush
 							(new Rectangle(e.Bounds.Right-12, e.Bounds.Top+6, 11, 1),
-							SystemColors.ControlDark, SystemColors.Control, LinearGradientMode.Horizontal), new Rectangle(e.Bounds.Right-12, e.Bounds.Top+6, 11, 1));
-						e.Graphics.FillRectangle
-							(new LinearGradientBrush
+							SystemColors.ControlDark, SystemColors.Control, LinearGradientMode.Horizontal))
+							e.Graphics.FillRectangle(lgbShadow, new Rectangle(e.Bounds.Right-12, e.Bounds.Top+6, 11, 1));
+						using (LinearGradientBrush lgbShadow = new LinearGradientBrush
 							(new Rectangle(e.Bounds.Right-14, e.Bounds.Top+5, 13, 1),
-							SystemColors.ControlDark, SystemColors.Control, LinearGradientMode.Horizontal), new Rectangle(e.Bounds.Right-14, e.Bounds.Top+5, 13, 1));	
+							SystemColors.ControlDark, SystemColors.Control, LinearGradientMode.Horizontal))
+							e.Graphics.FillRectangle(lgbShadow, new Rectangle(e.Bounds.Right-14, e.Bounds.Top+5, 13, 1));	
 					}
 						
-					e.Graphics.FillRectangle
-						(new SolidBrush(Parent.GradientEndColor), 
-						e.Bounds.Left, e.Bounds.Top, 
-						e.Bounds.Width-6, 
-						e.Bounds.Height);
+					using (SolidBrush sbEnd = new SolidBrush(Parent.GradientEndColor))
+						e.Graphics.FillRectangle
+							(sbEnd, 
+							e.Bounds.Left, e.Bounds.Top, 
+							e.Bounds.Width-6, 
+							e.Bounds.Height);
 					if(e.State==(DrawItemState.Selected | DrawItemState.NoAccelerator)) 
-						e.Graphics.DrawRectangle(new Pen(SystemColors.ControlDark), 
+						e.Graphics.DrawRectangle(SystemPens.ControlDark, 
 							e.Bounds.Left, e.Bounds.Top, 
 							e.Bounds.Width-6, 
 							e.Bounds.Height);
 					else
-						e.Graphics.DrawRectangle(new Pen(SystemColors.ControlDark), 
+						e.Graphics.DrawRectangle(SystemPens.ControlDark, 
 							e.Bounds.Left, e.Bounds.Top, 
 							e.Bounds.Width-6, 
 							e.Bounds.Height-1);
 					e.Graphics.DrawString(strText, Parent.Font, 
-						new SolidBrush(SystemColors.ControlText), 
+						SystemBrushes.ControlText, 
 						newRect, strFormat);
 				}
 				else
 				{
 					// Parent.Parent is the control passed to the menu's constructor, so a menu
 					// built with a null control fails here.
-					e.Graphics.FillRectangle(
-						new SolidBrush(Parent.Parent.BackColor), newRect);
+					using (SolidBrush sbBack = new SolidBrush(Parent.Parent.BackColor))
+						e.Graphics.FillRectangle(
+							sbBack, newRect);
 					e.Graphics.DrawString(strText, Parent.Font, 
-						new SolidBrush(SystemColors.ControlText), 
+						SystemBrushes.ControlText, 
 						newRect, strFormat);
 				}
 			}
@@ -204,19 +207,20 @@ namespace QuaviLor.Prospect.UI.Controls.Menus
 				else 
 				{
 					e.Graphics.FillRectangle
-						(new SolidBrush(Color.White), newRect.Left, 
+						(Brushes.White, newRect.Left, 
 						newRect.Top, 	
 						newRect.Width, 
 						newRect.Height);
-					e.Graphics.FillRectangle
-						(new SolidBrush(Parent.SideColor), 
-						newRect.Left, newRect.Top, 
-						newRect.Left + 13, 
-						newRect.Height);
+					using (SolidBrush sbSide = new SolidBrush(Parent.SideColor))
+						e.Graphics.FillRectangle
+							(sbSide, 
+							newRect.Left, newRect.Top, 
+							newRect.Left + 13, 
+							newRect.Height);
 				}
 				// Draw text
 				e.Graphics.DrawString("       " + strText, Parent.Font, 
-					new SolidBrush(SystemColors.ControlText), 
+					SystemBrushes.ControlText, 
 					newRect, strFormat);
 				// Draw image or icon if available
 				if ((bmpImage==null) & (icoIcon==null)) return;
@@ -229,6 +233,7 @@ namespace QuaviLor.Prospect.UI.Controls.Menus
 					// Only the top-left 16x16 pixels of the bitmap are used, and fuchsia is drawn
 					// as transparent.
 					e.Graphics.DrawImage(bmpImage, new Rectangle(newRect.Left + 2, newRect.Top + 2, 16, 16),0,0,16,16,GraphicsUnit.Pixel,imgAttr);
+					imgAttr.Dispose();
 				}
 			}
 		}
