@@ -327,12 +327,12 @@ namespace QuaviLor.Dashboard.QuickLaunch
 				string line = srFix.ReadLine();
 				while (line != null)
 				{
-					// Existing "&amp;" is masked first so it is not double-escaped, then every
-					// bare '&' is escaped. Any literal "AMPERSAND" in the file also becomes
-					// "&amp;", and entities such as "&lt;" get escaped as well.
-					line = line.Replace("&amp;", "AMPERSAND");
+					// The '&' of each existing entity ("&amp;", "&lt;", "&#38;"...) is masked
+					// first with a null character, which no readable file holds, so it is not
+					// double-escaped; then every bare '&' is escaped.
+					line = System.Text.RegularExpressions.Regex.Replace(line, "&(?=(amp|lt|gt|quot|apos|#[0-9]+|#x[0-9a-fA-F]+);)", "\0");
 					line = line.Replace("&", "&amp;");
-					line = line.Replace("AMPERSAND", "&amp;");
+					line = line.Replace("\0", "&");
 					swFix.WriteLine(line);
 					line = srFix.ReadLine();
 				}
@@ -343,10 +343,12 @@ namespace QuaviLor.Dashboard.QuickLaunch
 				// The repaired text replaces the prefs file. If it still fails to parse, the
 				// second Deserialize throws to the caller.
 				File.Copy(tempFile, strFilePath, true);
+				File.Delete(tempFile);
 				
 				reader = new StreamReader(strFilePath);
 
-				pcPrefs = (QuickLaunchPrefs)serializer.Deserialize(reader);
+				try{pcPrefs = (QuickLaunchPrefs)serializer.Deserialize(reader);}
+				finally{reader.Close();}
 			}
 			reader.Close();
 		}
