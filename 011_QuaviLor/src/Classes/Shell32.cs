@@ -93,6 +93,9 @@ namespace QuaviLor.Classes
 		[DllImport("shell32.dll")]
 		public static extern int SHFileOperation(ref SHFILEOPSTRUCT lpFileOp);
 
+		[DllImport("user32.dll")]
+		public static extern bool DestroyIcon(IntPtr hIcon);
+
 		public static bool CopyFiles(IntPtr hOwnerWnd, string[] strFiles, string strDestination) 
 		{
 			SHFILEOPSTRUCT shfos = new SHFILEOPSTRUCT();
@@ -102,7 +105,7 @@ namespace QuaviLor.Classes
 			// The shell reads pTo as a list of names, so it must end with two null characters.
 			string strDest = strDestination + "\0" + "\0";
 			// The shell reads these buffers until a double null, which StringArrayToMultiString
-			// supplies. The buffers are allocated here and never freed.
+			// supplies. The buffers are freed once the operation has returned.
 			shfos.pFrom = Marshal.StringToHGlobalAnsi(strMulFiles);
 			shfos.pTo = Marshal.StringToHGlobalAnsi(strDest);
 			shfos.lpszProgressTitle = "Copying Files...";
@@ -114,6 +117,8 @@ namespace QuaviLor.Classes
 			
 			// Create the copy operation
 			int nResult = SHFileOperation(ref shfos);
+			Marshal.FreeHGlobal(shfos.pFrom);
+			Marshal.FreeHGlobal(shfos.pTo);
 			
 			// Success requires both a zero result and no operation cancelled by the user.
 			if((nResult == 0) && (shfos.fAnyOperationsAborted == 0))
@@ -138,6 +143,8 @@ namespace QuaviLor.Classes
 			
 			// Create the move operation
 			int nResult = SHFileOperation(ref shfos);
+			Marshal.FreeHGlobal(shfos.pFrom);
+			Marshal.FreeHGlobal(shfos.pTo);
 			
 			if((nResult == 0) && (shfos.fAnyOperationsAborted == 0))
 				return true;
@@ -163,6 +170,8 @@ namespace QuaviLor.Classes
 	
 			// Create the delete operation
 			int nResult = SHFileOperation(ref shfos);
+			Marshal.FreeHGlobal(shfos.pFrom);
+			Marshal.FreeHGlobal(shfos.pTo);
 	
 			if((nResult == 0) && (shfos.fAnyOperationsAborted == 0))
 				return true;
@@ -184,10 +193,13 @@ namespace QuaviLor.Classes
 				suImage = SHGFI_SMALLICON;
 		
 			// There is no shell here: the icon comes from ExtractIcon(string), at the asked size.
+			// The icon keeps a copy of the handle GetHicon makes, which is then destroyed.
 			try 
 			{
 				int nSize = (suImage == SHGFI_LARGEICON) ? 32 : 16;
-				res = Icon.FromHandle(new Bitmap(ExtractIcon(strFileName).ToBitmap(), nSize, nSize).GetHicon());
+				IntPtr hIcon = new Bitmap(ExtractIcon(strFileName).ToBitmap(), nSize, nSize).GetHicon();
+				res = (Icon)Icon.FromHandle(hIcon).Clone();
+				DestroyIcon(hIcon);
 			} 
 			catch (ArgumentException)
 			{
