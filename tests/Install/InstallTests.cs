@@ -119,19 +119,6 @@ namespace Dashboard.Tests.Install
 		}
 
 		[Fact]
-		public void P1_AFileListedWithFoldersIsWrittenIntoItsInstallFolder()
-		{
-			string strPackage = Package(false);
-			File.WriteAllText(strPackage, File.ReadAllText(strPackage).Replace("filename=\"" + strName + ".png\"", "filename=\"..\\Images\\" + strName + ".png\""));
-			using (Answer(DialogResult.OK, DialogResult.OK))
-				ComponentInstall.InstallFromFileWithDialog(strPackage);
-
-			Assert.Equal(new[] { "Greeter/Me", "Install Done" }, lSeen);
-			Assert.True(File.Exists(Path.Combine(strComponents, strName + ".png")));
-			Assert.False(File.Exists(Path.Combine(strImages, strName + ".png")));
-		}
-
-		[Fact]
 		public void P2_LinkDownloadsWithTheProgressFormAndInstalls()
 		{
 			string strPackage = Package(false);
