@@ -602,10 +602,10 @@ namespace QuaviLor.Dashboard.Components {
                 }
             }
             else {
-                // A drag starts only when the cursor has moved more than 4 px from ptLastDown on
-                // both axes. A purely horizontal or vertical move does not start one.
+                // A drag starts when the cursor has moved more than 4 px from ptLastDown on
+                // either axis, so a straight move up or down the bar starts one too.
                 if (e.Button == MouseButtons.Left &&
-                    (((e.X > ptLastDown.X + 4) | (e.X < ptLastDown.X - 4)) &&
+                    (((e.X > ptLastDown.X + 4) | (e.X < ptLastDown.X - 4)) ||
                     ((e.Y > ptLastDown.Y + 4) | (e.Y < ptLastDown.Y - 4)))) {
                     ((IMainForm)Parent).ComponentDragging(Tag);
 

@@ -191,7 +191,8 @@ namespace Dashboard.Tests.Bar
 				Rig.Call(b, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 62, 41, 0));
 				Assert.False(b.BeingDragged);
 				Rig.Call(b, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 5, 0));
-				Rig.Call(b, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 20, 15, 0));
+				// A straight move up or down the bar is a drag.
+				Rig.Call(b, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 10, 15, 0));
 				Assert.True(b.BeingDragged);
 				// Detached, the panel's window is placed in screen coordinates; put back, in its container's.
 				Assert.Equal(b.Location, b.PointToScreen(Point.Empty));
