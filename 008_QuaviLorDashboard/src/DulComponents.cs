@@ -63,7 +63,7 @@ namespace QuaviLor.Dashboard
 			sr.Close();
 
 			// Convert the string to binary data as UTF-8, which takes any character; ASCII text
-			// gives one byte a character, as before.
+			// gives one byte a character.
 			byte[] toHash = System.Text.Encoding.UTF8.GetBytes( strToHash );
 
 			// Use the built-in Crypto service (MD5CryptoServiceProvider) to hash the binary
@@ -157,10 +157,10 @@ namespace QuaviLor.Dashboard
 		{
 			get 
 			{
-				DulComponentClass[] pfs = new DulComponentClass[alComponents.Count];
-				for(int i=0;i<pfs.Length;i++) 
-					pfs[i] = ((DulComponentClass)alComponents[i]);
-				return pfs;
+				DulComponentClass[] components = new DulComponentClass[alComponents.Count];
+				for(int i=0;i<components.Length;i++) 
+					components[i] = ((DulComponentClass)alComponents[i]);
+				return components;
 			}
 			set 
 			{
