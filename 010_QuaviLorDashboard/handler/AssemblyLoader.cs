@@ -16,15 +16,15 @@ namespace QuaviLor.Dashboard
 	public class AssemblyLoader : MarshalByRefObject
 	{
 		/// <summary>
-		/// Returns whether the DLL holds a component; strName gets its title and strDesc the
+		/// Returns whether the DLL holds a component; strName gets its title and strClass the
 		/// component's class.
 		/// </summary>
-		public bool GetAssemblyInformation(string strFile, ref string strName, ref string strDesc)
+		public bool GetAssemblyInformation(string strFile, ref string strName, ref string strClass)
 		{
 			bool bValid = false;
 			Type tComponent = Inspect(strFile, ref bValid, ref strName);
 			if (tComponent != null)
-				strDesc = tComponent.FullName;
+				strClass = tComponent.FullName;
 			return bValid;
 		}
 

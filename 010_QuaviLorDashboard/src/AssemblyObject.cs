@@ -9,7 +9,7 @@ namespace QuaviLor.Dashboard
 	/// <summary>
 	/// Carries the sending AssemblyObject so the list box can dispose it after forwarding.
 	/// </summary>
-	public delegate void RemoveButtonClickedDelegate2(string DLL, object sender);
+	public delegate void RemoveButtonClickedWithSenderDelegate(string DLL, object sender);
 
 	/// <summary>
 	/// Summary description for AssemblyObject.
@@ -17,7 +17,7 @@ namespace QuaviLor.Dashboard
 	public class AssemblyObject : IDisposable
 	{
 		//event
-		public event RemoveButtonClickedDelegate2 RemoveButtonClicked;
+		public event RemoveButtonClickedWithSenderDelegate RemoveButtonClicked;
 
 		//Selected
 		private bool bSelected = false;

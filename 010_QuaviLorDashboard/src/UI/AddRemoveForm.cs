@@ -256,7 +256,7 @@ namespace QuaviLor.Dashboard.UI
 				return;
 
 			//get the dash window
-			uint windowUInt32 = FindWindow(null, "Codename: Dashboard" );
+			uint hWndDash = FindWindow(null, "Codename: Dashboard" );
 			// FindWindow returns 0 when the dashboard window isn't open. Then the pick is still
 			// saved and the list refreshed; only the message to the window is left out.
 
@@ -286,19 +286,19 @@ namespace QuaviLor.Dashboard.UI
 			string		strDll = "";
 			Bitmap		bmp = null;
 			Icon		ico = null;
-			loader.GetAssemblyInformation(Path.GetFileName(strColl[0]), ref bValid, ref strTitle, ref strEmail, ref strUrl, ref strDll, ref bmp, ref ico);
+			loader.GetAssemblyInformation(Path.GetFileName(strColl[0]), ref bValid, ref strTitle, ref strDll, ref strEmail, ref strUrl, ref bmp, ref ico);
 
 			AppDomain.Unload(newDomain);
 
 
 			// 1024 is WM_USER. The last argument is 1 when the loader reported the new component
 			// valid, and 0 otherwise.
-			if (windowUInt32 != 0)
+			if (hWndDash != 0)
 			{
 				if (!bValid)
-					SendMessage(Convert.ToInt32(windowUInt32), 1024, 0, 0);
+					SendMessage(Convert.ToInt32(hWndDash), 1024, 0, 0);
 				else
-					SendMessage(Convert.ToInt32(windowUInt32), 1024, 0, 1);
+					SendMessage(Convert.ToInt32(hWndDash), 1024, 0, 1);
 			}
 			
 

@@ -175,9 +175,9 @@ namespace QuaviLor.Dashboard.UI
 			pw.Refresh();
 
 			// Initialize and start the Enum thread that will handle assigning the assemblies in question
-			Thread m_InitializationThread = new Thread(new ThreadStart(this.InitializeAssembliesThread));
+			Thread initializationThread = new Thread(new ThreadStart(this.InitializeAssembliesThread));
 			// Load returns at once and the list fills while the worker thread scans.
-			m_InitializationThread.Start();
+			initializationThread.Start();
 		}
 		
 		

@@ -46,23 +46,23 @@ namespace QuaviLor.Dashboard.UI.AssemblyEnumerator
 		}
 
 		//add an item
-		public void AddItem(AssemblyObject obj)
+		public void AddItem(AssemblyObject item)
 		{
-			if (obj.EmailLink != null)
-				obj.EmailLink.Hide();
-			if (obj.UrlLink != null)
-				obj.UrlLink.Hide();
+			if (item.EmailLink != null)
+				item.EmailLink.Hide();
+			if (item.UrlLink != null)
+				item.UrlLink.Hide();
 			// Parent must already be set on the item, since RemoveButton is only created there and
 			// Hide would fail on null.
-			obj.RemoveButton.Hide();
-			obj.RemoveButtonClicked += new RemoveButtonClickedDelegate2(obj_RemoveButtonClicked);
-			this.Items.Add(obj);
+			item.RemoveButton.Hide();
+			item.RemoveButtonClicked += new RemoveButtonClickedWithSenderDelegate(item_RemoveButtonClicked);
+			this.Items.Add(item);
 		}
 
 		//remove an item
-		public void RemoveItem(AssemblyObject obj)
+		public void RemoveItem(AssemblyObject item)
 		{
-			this.Items.Remove(obj);
+			this.Items.Remove(item);
 		}
 
 		//remove item by index
@@ -96,11 +96,11 @@ namespace QuaviLor.Dashboard.UI.AssemblyEnumerator
 		protected override void OnDrawItem(DrawItemEventArgs e)
 		{
 			//get my item from the e.Index
-			AssemblyObject obj;
+			AssemblyObject item;
 			try
 			{
 				// e.Index is -1 when there is nothing to draw, which throws here.
-				obj = (AssemblyObject)this.Items[e.Index];
+				item = (AssemblyObject)this.Items[e.Index];
 			}
 			catch (System.ArgumentOutOfRangeException)
 			{
@@ -109,9 +109,9 @@ namespace QuaviLor.Dashboard.UI.AssemblyEnumerator
 			}
 			
 			//gets string values
-			string strTitle = obj.ComponentTitle;
-			string strEmail = obj.SupportEmail;
-			string strUrl = obj.SupportUrl;
+			string strTitle = item.ComponentTitle;
+			string strEmail = item.SupportEmail;
+			string strUrl = item.SupportUrl;
 
 			//these will be mutually exclusive
 			Icon ico = null;
@@ -122,12 +122,12 @@ namespace QuaviLor.Dashboard.UI.AssemblyEnumerator
 
 
 			//determine icon that we need to use
-			if (obj.ComponentIcon is Icon)
-				ico = (Icon)obj.ComponentIcon;
+			if (item.ComponentIcon is Icon)
+				ico = (Icon)item.ComponentIcon;
 			else
-				bmp = (Bitmap)obj.ComponentIcon;
+				bmp = (Bitmap)item.ComponentIcon;
 
-			Color BackColor;
+			Color rowBackColor;
 
 			if (!((AssemblyObject)this.Items[e.Index]).Selected)
 			{
@@ -144,7 +144,7 @@ namespace QuaviLor.Dashboard.UI.AssemblyEnumerator
 					e.Bounds.Left+20, 
 					e.Bounds.Top+2);
 
-				BackColor = Color.White;
+				rowBackColor = Color.White;
 			}
 			else
 			{
@@ -163,14 +163,14 @@ namespace QuaviLor.Dashboard.UI.AssemblyEnumerator
 						e.Bounds.Left+20, 
 						e.Bounds.Top+2);
 
-				BackColor = SystemColors.Highlight;
+				rowBackColor = SystemColors.Highlight;
 				// Links are real child controls, only moved and shown while their row is selected.
 				// A component without a URL or email has null links, hence the catches.
 				try
 				{
 					lnkUrl.Top = e.Bounds.Top+4+Font.Height*2;
 					lnkUrl.Left = e.Bounds.Left + 20;
-					lnkUrl.BackColor = BackColor;
+					lnkUrl.BackColor = rowBackColor;
 					lnkUrl.Show();
 				}
 				catch(NullReferenceException)
@@ -183,7 +183,7 @@ namespace QuaviLor.Dashboard.UI.AssemblyEnumerator
 					// The email link sits 5 pixels right of the URL link, or takes its place when
 					// there is no URL link.
 					lnkEmail.Left = (lnkUrl != null) ? e.Bounds.Left + 25 + lnkUrl.Width : e.Bounds.Left + 20;
-					lnkEmail.BackColor = BackColor;
+					lnkEmail.BackColor = rowBackColor;
 					lnkEmail.Show();
 				}
 				catch(NullReferenceException)
@@ -246,7 +246,7 @@ namespace QuaviLor.Dashboard.UI.AssemblyEnumerator
 
 		#region remove buttons
 
-		private void obj_RemoveButtonClicked(string DLL, object sender)
+		private void item_RemoveButtonClicked(string DLL, object sender)
 		{
 			// The owner is told first. Disposing afterwards removes this item's controls, while
 			// the item itself stays in Items until the list is reloaded.
