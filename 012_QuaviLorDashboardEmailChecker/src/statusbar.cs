@@ -90,7 +90,6 @@ namespace QuaviLor.Dashboard.EmailChecker
 		public override void ComponentInstalled()
 		{
 			base.ComponentInstalled();
-			string strFile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Dashboard\\ComponentPrefs\\Email Checker 3.xml";
 			InstallationForm installForm = new InstallationForm();
 			installForm.ShowDialog();
 
@@ -444,7 +443,7 @@ namespace QuaviLor.Dashboard.EmailChecker
 			label.Top = 53 + (Counter * 14);
 			label.Height = 14;
 			label.Width = this.Width - 6;
-			label.Font = new Font("Tahoma", Convert.ToSingle(7.5));
+			label.Font = new Font("Tahoma", 7.5F);
 			label.LinkColor = this.ComponentTextColor;
 			label.LinkBehavior = LinkBehavior.HoverUnderline;
 			label.LinkClicked += new LinkLabelLinkClickedEventHandler(MessageLabel_LinkClicked);
@@ -692,7 +691,7 @@ namespace QuaviLor.Dashboard.EmailChecker
 		public Color colBg;
 		public string Message = "";
 		public int DisplayTick = 10000;
-		public EventHandler e = null;
+		public EventHandler ClickHandler = null;
 
 		public MessagesAlert()
 		{
@@ -703,7 +702,7 @@ namespace QuaviLor.Dashboard.EmailChecker
 			Notification notification = new Notification();
 			notification.ParentWidth = this.ParentWidth;
 			notification.BackgroundColor = colBg;
-			notification.ShowWindow(Message, DisplayTick, e);
+			notification.ShowWindow(Message, DisplayTick, ClickHandler);
 			notification.Dispose();
 		}
 	}
