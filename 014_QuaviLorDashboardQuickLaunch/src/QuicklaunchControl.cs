@@ -247,21 +247,21 @@ namespace QuaviLor.Dashboard.QuickLaunch
 			base.HaltAutoHide();
 
 			//Create the Prefs class
-			MainPrefsForm Prefs = new MainPrefsForm();
+			MainPrefsForm prefsForm = new MainPrefsForm();
 
 			//Set the fom's location
-			Prefs.Location = this.CalculateFormLocation(Prefs.Width, Prefs.Height);
+			prefsForm.Location = this.CalculateFormLocation(prefsForm.Width, prefsForm.Height);
 
 			//Assign the prefs
-			Prefs.FormPrefs = pcPrefs;
+			prefsForm.FormPrefs = pcPrefs;
 
 			//Open the window
-			Prefs.Title = "Quicklaunch Preferences";
-			Prefs.InitializeForm();
-			Prefs.ShowDialog(this);
+			prefsForm.Title = "Quicklaunch Preferences";
+			prefsForm.InitializeForm();
+			prefsForm.ShowDialog(this);
 
 			//Assign the prefs
-			pcPrefs = Prefs.FormPrefs;
+			pcPrefs = prefsForm.FormPrefs;
 
 			//Save prefs
 			QuickLaunchPrefsSerializer.Serialize(ref pcPrefs);
@@ -358,7 +358,7 @@ namespace QuaviLor.Dashboard.QuickLaunch
 
 		private void InitializeSmallButtons()
 		{
-			Icon test;
+			Icon icon;
 			int nNumButtons = 0;
 			try
 			{
@@ -375,8 +375,8 @@ namespace QuaviLor.Dashboard.QuickLaunch
 					}
 					else//Otherwise Explorer can extract it
 					{
-						test = Shell32.ExtractIcon(pcPrefs.Shortcut[i].Icon);
-                        launchButtonSmall[i].Icons = new Icon[3] { test, test, test };
+						icon = Shell32.ExtractIcon(pcPrefs.Shortcut[i].Icon);
+                        launchButtonSmall[i].Icons = new Icon[3] { icon, icon, icon };
 						launchButtonSmall[i].ExtraBackColor = this.v2colTitleColor;
 					}
 					//Set up the tooltip
@@ -429,7 +429,7 @@ namespace QuaviLor.Dashboard.QuickLaunch
 		//Initalize and size the labels
 		private void InitializeLabels()
 		{
-			Icon test;
+			Icon icon;
 			int nNumButtons = 0;
 			try
 			{
@@ -444,8 +444,8 @@ namespace QuaviLor.Dashboard.QuickLaunch
 					}
 					else//Otherwise Explorer can extract it
 					{
-						test = Shell32.ExtractIcon(pcPrefs.Shortcut[i].Icon);
-                        launchButton[i].Icons = new Icon[3] { test, test, test };
+						icon = Shell32.ExtractIcon(pcPrefs.Shortcut[i].Icon);
+                        launchButton[i].Icons = new Icon[3] { icon, icon, icon };
 					}
 					//Asssign caption
 					launchButton[i].Text = pcPrefs.Shortcut[i].Name;

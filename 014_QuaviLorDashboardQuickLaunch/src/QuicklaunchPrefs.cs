@@ -112,7 +112,7 @@ namespace QuaviLor.Dashboard.QuickLaunch
 		public void MoveShortcutUp(string Name)
 		{
 			//create new object for swapping
-			object oShortcutUp, oShortcutDown;
+			ShortCutClass shortcutUp, shortcutDown;
 			try
 			{
 				for(int i = 0; i < Shortcut.Length; i++)
@@ -123,11 +123,11 @@ namespace QuaviLor.Dashboard.QuickLaunch
 						// unchanged.
 						if(i == 0)
 							return;
-						oShortcutUp = Shortcut[i];
-						oShortcutDown = Shortcut[i-1];
+						shortcutUp = Shortcut[i];
+						shortcutDown = Shortcut[i-1];
 
-						Shortcut[i-1] = (ShortCutClass)oShortcutUp;
-						Shortcut[i] = (ShortCutClass)oShortcutDown;
+						Shortcut[i-1] = shortcutUp;
+						Shortcut[i] = shortcutDown;
 						break;
 					}
 				}
@@ -138,7 +138,7 @@ namespace QuaviLor.Dashboard.QuickLaunch
 		public void MoveShortcutDown(string Name)
 		{
 			//create new object for swapping
-			object oShortcutUp, oShortcutDown;
+			ShortCutClass shortcutUp, shortcutDown;
 			try
 			{
 				for(int i = 0; i < Shortcut.Length; i++)
@@ -148,11 +148,11 @@ namespace QuaviLor.Dashboard.QuickLaunch
 						// The last entry stays where it is, so nothing is swapped.
 						if(i == Shortcut.Length - 1)
 							return;
-						oShortcutUp = Shortcut[i];
-						oShortcutDown = Shortcut[i+1];
+						shortcutUp = Shortcut[i];
+						shortcutDown = Shortcut[i+1];
 
-						Shortcut[i+1] = (ShortCutClass)oShortcutUp;
-						Shortcut[i] = (ShortCutClass)oShortcutDown;
+						Shortcut[i+1] = shortcutUp;
+						Shortcut[i] = shortcutDown;
 						break;
 					}
 				}
