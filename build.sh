@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Builds everything into bin/: the solution with dotnet, then each native library (any
-# native/*.c in a part's folder or in stubs/native) with gcc into bin/lib<name>.so.
+# native/*.c in a project's folder or in stubs/native) with gcc into bin/lib<name>.so.
 set -e
 cd "$(dirname "$0")"
 dotnet build Dashboard.sln -nologo -v q -clp:ErrorsOnly
