@@ -125,20 +125,20 @@ namespace Belravan.Dashboard.Searcher
 
 		private void LoadImages()
 		{
-			Bitmap	imgR = null;
+			Bitmap	imgButtons = null;
 			try
 			{
-				imgR = new Bitmap(Application.StartupPath + "/Images/SearcherButtons.png");
+				imgButtons = new Bitmap(Application.StartupPath + "/Images/SearcherButtons.png");
 				
 				// The image file holds three 20x20 frames side by side. Each is cloned out so the
 				// source bitmap can be disposed.
-				buttonGo.Images = new Bitmap[3]{imgR.Clone(new Rectangle(0 * 20, 0 * 20, 20, 20), imgR.PixelFormat),
-													imgR.Clone(new Rectangle(1 * 20,0 * 20, 20, 20), imgR.PixelFormat),
-													imgR.Clone(new Rectangle(2 * 20, 0 * 20, 20, 20), imgR.PixelFormat)};
+				buttonGo.Images = new Bitmap[3]{imgButtons.Clone(new Rectangle(0 * 20, 0 * 20, 20, 20), imgButtons.PixelFormat),
+													imgButtons.Clone(new Rectangle(1 * 20,0 * 20, 20, 20), imgButtons.PixelFormat),
+													imgButtons.Clone(new Rectangle(2 * 20, 0 * 20, 20, 20), imgButtons.PixelFormat)};
 			}
 			finally
 			{
-				if (imgR != null) imgR.Dispose();
+				if (imgButtons != null) imgButtons.Dispose();
 			}
 		}
 

@@ -39,9 +39,7 @@ namespace Belravan.Dashboard.Searcher
 				// A missing or unreadable file throws, and LoadPrefs then falls back to defaults.
 				fs = new FileStream(Path, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.None);
 
-				SearcherPrefs pcPrefs = Serializer.Deserialize( fs ) as SearcherPrefs;
-			
-				return pcPrefs;
+				return Serializer.Deserialize( fs ) as SearcherPrefs;
 			}
 			finally
 			{
