@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Security.Policy;
 using System.Diagnostics;
 using System.Timers;
 using Microsoft.Win32;
@@ -17,13 +16,13 @@ namespace QuaviLor.Dashboard
 		static void Main(string[] args)
 		{
 			bool doInstall = false; //it must not install default Dashboard componentset, by default
-			String commonDir = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Dashboard";
-			String prefsFile = commonDir + @"\prefs.xml";
-			string compPrefDir = commonDir + @"\ComponentPrefs";
-			string dulDir = commonDir + @"\DulComponents";
+			String settingsDir = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Dashboard";
+			String prefsFile = settingsDir + @"\prefs.xml";
+			string compPrefDir = settingsDir + @"\ComponentPrefs";
+			string dulDir = settingsDir + @"\DulComponents";
 
-			if (!Directory.Exists(commonDir))
-				Directory.CreateDirectory(commonDir);
+			if (!Directory.Exists(settingsDir))
+				Directory.CreateDirectory(settingsDir);
 			if (!Directory.Exists(compPrefDir))
 				Directory.CreateDirectory(compPrefDir);
 
@@ -34,7 +33,7 @@ namespace QuaviLor.Dashboard
 
 			if (firstRun == "true")
 			{
-				// On first run stale downloaded components are removed before preferences are
+				// On first run stale compiled .dul components are removed before preferences are
 				// checked.
 				if (Directory.Exists(dulDir)) Directory.Delete(dulDir, true);
 
@@ -111,7 +110,7 @@ namespace QuaviLor.Dashboard
 
 		private static void mainTimer_Elapsed(object sender, ElapsedEventArgs e)
 		{
-			System.Diagnostics.Process procTime = System.Diagnostics.Process.Start(Application.StartupPath + "/dbstart.exe");
+			System.Diagnostics.Process.Start(Application.StartupPath + "/dbstart.exe");
 			Application.Exit();
 		}
 
@@ -131,8 +130,8 @@ namespace QuaviLor.Dashboard
 			// program has them loaded.
 			domSet.ShadowCopyDirectories = Application.StartupPath + ";" + Application.StartupPath + "\\Downloaded Components";
 
-			AppDomain newDomain = AppDomain.CreateDomain("Dashboard_1_2", (Evidence)null, domSet);
-			newDomain.ExecuteAssembly(Application.StartupPath + "/dashboard.exe", (Evidence)null, args);
+			AppDomain newDomain = AppDomain.CreateDomain("Dashboard_1_2", null, domSet);
+			newDomain.ExecuteAssembly(Application.StartupPath + "/dashboard.exe", null, args);
 		}
 	}
 }
