@@ -26,8 +26,8 @@ namespace QuaviLor.Dashboard.Notepad
 		/// Both bitmaps are loaded when the control is constructed, so a missing Images folder
 		/// fails construction. tab.gif marks the selected tab and tab_uns.gif the others.
 		/// </summary>
-		private Bitmap bmpTabImage = new Bitmap(Application.StartupPath + "/Images/tab.gif");
-		private Bitmap bmpTabImage2 = new Bitmap(Application.StartupPath + "/Images/tab_uns.gif");
+		private Bitmap bmpTabSelected = new Bitmap(Application.StartupPath + "/Images/tab.gif");
+		private Bitmap bmpTabUnselected = new Bitmap(Application.StartupPath + "/Images/tab_uns.gif");
 
 		private NotepadPrefs pcPrefs = new NotepadPrefs();
 
@@ -195,10 +195,10 @@ namespace QuaviLor.Dashboard.Notepad
 				// to line up with its top: tab 3 sits at 19 + 60 = 79.
 				imgTabs[n].Top = 19 + (n*20);
 				imgTabs[n].Left = this.textBox1.Right;
-				imgTabs[n].Height= this.bmpTabImage.Height;
-				imgTabs[n].Width = this.bmpTabImage.Width;
+				imgTabs[n].Height= this.bmpTabSelected.Height;
+				imgTabs[n].Width = this.bmpTabSelected.Width;
 
-				imgTabs[n].Image = this.bmpTabImage2;
+				imgTabs[n].Image = this.bmpTabUnselected;
 				// The index in Tag is the note's file name, 0 to 5.
 				imgTabs[n].Tag = n;
 				imgTabs[n].BackColor = Color.Transparent;
@@ -249,9 +249,9 @@ namespace QuaviLor.Dashboard.Notepad
 			//open new tab
 			for(int n = 0; n < imgTabs.Length; n++)
 				//deselect current tab
-				imgTabs[n].Image = this.bmpTabImage2;
+				imgTabs[n].Image = this.bmpTabUnselected;
 			//select new tab
-			imgTabs[nNextTab].Image = this.bmpTabImage;
+			imgTabs[nNextTab].Image = this.bmpTabSelected;
 
 			StreamReader srNote = new StreamReader(Environment.GetFolderPath(
 				Environment.SpecialFolder.ApplicationData) + "\\Dashboard\\ComponentPrefs\\Notepad\\" + 
@@ -259,15 +259,15 @@ namespace QuaviLor.Dashboard.Notepad
 
 			//this is a bit of a hack, this is because .net skips the first empty
 			//line when it returns a string from textbox1.text
-			string strTemp = srNote.ReadLine();
+			string strLine = srNote.ReadLine();
 			// Seeding with the first line before the loop keeps a leading empty line; an empty
 			// file leaves the text box empty.
-			textBox1.Text = strTemp;
+			textBox1.Text = strLine;
 
 			// The loop appends a newline plus the line just read after every read, so reading
 			// "a","b" gives "a\r\nb\r\n": one trailing newline, which the save step later drops.
-			for(;strTemp != null; textBox1.Text += Environment.NewLine, textBox1.Text += strTemp)
-				strTemp = srNote.ReadLine();
+			for(;strLine != null; textBox1.Text += Environment.NewLine, textBox1.Text += strLine)
+				strLine = srNote.ReadLine();
 			srNote.Close();
 			// Updated last so a failed read keeps the old tab index.
 			this.nCurrentNote = nNextTab;
@@ -275,7 +275,7 @@ namespace QuaviLor.Dashboard.Notepad
 
 		private void TabImageMouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if ((int) e.Button == (int) MouseButtons.Right)
+			if (e.Button == MouseButtons.Right)
 				this.thisComponentMenu.Show((Control)sender, new Point(e.X, e.Y));
 		}
 		
