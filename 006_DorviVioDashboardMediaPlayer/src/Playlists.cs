@@ -60,7 +60,7 @@ namespace DorviVio.Dashboard.MediaPlayer
       base.Dispose(disposing);
     }
 		//--------------------------------------------------------------------
-		private void Form1_Load(object sender, System.EventArgs e)
+		private void Playlists_Load(object sender, System.EventArgs e)
 		{
       PopulatePlaylists(null);   
       PopulateMediaEntries();                             
@@ -194,7 +194,7 @@ namespace DorviVio.Dashboard.MediaPlayer
       this.btnRemPL.Size = new System.Drawing.Size(56, 23);
       this.btnRemPL.TabIndex = 5;
       this.btnRemPL.Text = "Del PL";
-      this.btnRemPL.Click += new System.EventHandler(this.button2_Click);
+      this.btnRemPL.Click += new System.EventHandler(this.btnRemPL_Click);
       // 
       // pnPL
       // 
@@ -298,7 +298,7 @@ namespace DorviVio.Dashboard.MediaPlayer
       this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
       this.Text = "Playlists";
       this.TopMost = true;
-      this.Load += new System.EventHandler(this.Form1_Load);
+      this.Load += new System.EventHandler(this.Playlists_Load);
       this.pnPL.ResumeLayout(false);
       this.ResumeLayout(false);
 
@@ -484,8 +484,7 @@ namespace DorviVio.Dashboard.MediaPlayer
 
             if (p[ictr].name.Trim() == s.Trim())
             {
-              IWMPMedia pm = p[ictr];
-              p.removeItem(pm);
+              p.removeItem(p[ictr]);
               break;
             }
           }
@@ -496,7 +495,7 @@ namespace DorviVio.Dashboard.MediaPlayer
       PopulateMediaEntries();
     }
 
-    private void button2_Click(object sender, System.EventArgs e)
+    private void btnRemPL_Click(object sender, System.EventArgs e)
     {
       try
       {

@@ -77,8 +77,7 @@ namespace DorviVio.Dashboard.MediaPlayer
         int pos = Convert.ToInt32(player.Ctlcontrols.currentPosition / player.currentMedia.duration * 1000);
         // Maps the click to thousandths of the width; X is already relative to the bar (its track
         // starts at 0). For example, Width 200, X 100 gives 500.
-        double temp = (float)e.X / this.Width * 1000;
-        Value = Convert.ToInt32(Math.Floor(temp));
+        Value = Convert.ToInt32(Math.Floor((float)e.X / this.Width * 1000));
         // Value is read as thousandths of the duration, so 500 on a 200 s track seeks to 100 s.
         player.Ctlcontrols.currentPosition = player.currentMedia.duration * ( (float)Value / 1000) ;
       }
@@ -90,7 +89,7 @@ namespace DorviVio.Dashboard.MediaPlayer
       // The thumb's left edge ranges from 0 to maxSize. For example, grey 200, button 10, Value
       // 500 of 1000 gives 95. Maximum must be non-zero.
       int maxSize = pbGrey.Width - pbButton.Width; 
-      int newPos = System.Convert.ToInt32(maxSize * (float)((float)m_Value / (float)m_Maximum)); 
+      int newPos = System.Convert.ToInt32(maxSize * ((float)m_Value / (float)m_Maximum)); 
       if (newPos > maxSize)
         newPos = maxSize;
       if (newPos < 0 )

@@ -56,7 +56,7 @@ namespace DorviVio.Dashboard.MediaPlayer
 		/// </summary>
 		private void WMP_Load(object sender, System.EventArgs e)
 		{
-			wmp.PlayStateChange += new AxWMPLib._WMPOCXEvents_PlayStateChangeEventHandler(wmp_ModeChange);
+			wmp.PlayStateChange += new AxWMPLib._WMPOCXEvents_PlayStateChangeEventHandler(wmp_PlayStateChange);
 			wmp.Left = tbMediaInfo.Left;
 			wmp.Top = tbMediaInfo.Top;
 			wmp.Width = tbMediaInfo.Width;
@@ -123,7 +123,7 @@ namespace DorviVio.Dashboard.MediaPlayer
 		{
 			if( disposing )
 			{
-				wmp.PlayStateChange -= new AxWMPLib._WMPOCXEvents_PlayStateChangeEventHandler(wmp_ModeChange);
+				wmp.PlayStateChange -= new AxWMPLib._WMPOCXEvents_PlayStateChangeEventHandler(wmp_PlayStateChange);
 				tbMediaInfo.DragEnter -= new DragEventHandler(WMP_DragEnter);
 				MMenu.Popup -= new EventHandler(CheckMiniModeContextMenu);
 				tbMediaInfo.DragDrop -= new DragEventHandler(WMP_DragDrop);
@@ -405,7 +405,7 @@ namespace DorviVio.Dashboard.MediaPlayer
 			this.ResumeLayout(false);
 		}
 
-		private void wmp_ModeChange(object sender, AxWMPLib._WMPOCXEvents_PlayStateChangeEvent e)
+		private void wmp_PlayStateChange(object sender, AxWMPLib._WMPOCXEvents_PlayStateChangeEvent e)
 		{
 			if(wmp.playState == WMPLib.WMPPlayState.wmppsPlaying)
 			{
@@ -413,8 +413,8 @@ namespace DorviVio.Dashboard.MediaPlayer
 				btnPlay.Visible=false;
 				btnPlay_GREEN.Visible=false;btn_Pause.Visible=true;
 				// Lowercased first, as in FillDisplayBox, so an upper-case type switches to video too.
-				String Type = wmp.currentMedia.getItemInfo("FileType").ToLower();
-				if(Type == "mpg" | Type == "mpeg" | Type == "avi" | Type == "asf" | Type == "wmv" | Type == "mov")
+				String fileType = wmp.currentMedia.getItemInfo("FileType").ToLower();
+				if(fileType == "mpg" | fileType == "mpeg" | fileType == "avi" | fileType == "asf" | fileType == "wmv" | fileType == "mov")
 				{
 					VideoOnTop = true;
 					tbMediaInfo.Visible = false;
@@ -538,10 +538,10 @@ namespace DorviVio.Dashboard.MediaPlayer
 			tbMediaInfo.Text += "Length: " + wmp.currentMedia.durationString + "\n" ;
 			tbMediaInfo.Text += "Type: " + wmp.currentMedia.getItemInfo("FileType").ToLower() + "\n" ;
 			tbMediaInfo.Text += "Size: " + wmp.currentMedia.getItemInfo("FileSize") + " bytes\n" ;
-			String Type = wmp.currentMedia.getItemInfo("FileType").ToLower();
+			String fileType = wmp.currentMedia.getItemInfo("FileType").ToLower();
 			// Only these types reach the visibility logic; for any other type the info label and
 			// video area stay as they are.
-			if(Type == "mpg" | Type == "mpeg" | Type == "avi" | Type == "asf" | Type == "wmv" | Type == "mov" | Type == "mp3" | Type == "wav")
+			if(fileType == "mpg" | fileType == "mpeg" | fileType == "avi" | fileType == "asf" | fileType == "wmv" | fileType == "mov" | fileType == "mp3" | fileType == "wav")
 				if(wmp.playState ==  WMPLib.WMPPlayState.wmppsPaused | wmp.playState == WMPLib.WMPPlayState.wmppsMediaEnded | wmp.playState ==  WMPLib.WMPPlayState.wmppsTransitioning | wmp.playState ==  WMPLib.WMPPlayState.wmppsPlaying)
 				{
 					if(VideoOnTop)
@@ -694,14 +694,13 @@ namespace DorviVio.Dashboard.MediaPlayer
 			if (e.Data.GetDataPresent(DataFormats.FileDrop))
 			{
 				// Only the first dropped file is used; any others are ignored.
-				String dmp = ((String[])e.Data.GetData(DataFormats.FileDrop)) [0];
+				String droppedFile = ((String[])e.Data.GetData(DataFormats.FileDrop)) [0];
 			
-				String dmpType = System.IO.Path.GetExtension(dmp).ToLower();
+				String extension = System.IO.Path.GetExtension(droppedFile).ToLower();
 				// The extension is lowercased first, so matching is case-insensitive.
-				if (dmpType == ".mp3" | dmpType == ".wav" | dmpType == ".mpg" | dmpType == ".mpeg" | dmpType == ".m1v" | dmpType == ".mp2" | dmpType == ".mpa" | dmpType == ".mpe" | dmpType == ".asf" | dmpType == ".avi" | dmpType == ".wmx" | dmpType == ".wma" | dmpType == ".wm" | dmpType == ".wmv")
+				if (extension == ".mp3" | extension == ".wav" | extension == ".mpg" | extension == ".mpeg" | extension == ".m1v" | extension == ".mp2" | extension == ".mpa" | extension == ".mpe" | extension == ".asf" | extension == ".avi" | extension == ".wmx" | extension == ".wma" | extension == ".wm" | extension == ".wmv")
 				{
-					WMPLib.IWMPMedia dm = wmp.newMedia(dmp);
-					wmp.currentMedia = dm;
+					wmp.currentMedia = wmp.newMedia(droppedFile);
 					wmp.Ctlcontrols.play();
 				}
 				else
@@ -726,12 +725,11 @@ namespace DorviVio.Dashboard.MediaPlayer
 			openFileDialog1.Multiselect = false;
 			openFileDialog1.Filter = "All Media Files|*.mp3; *.wav; *.mpg; *.mpeg; *.m1v; *.mp2; *.mpa; *.mpe; *.asf; *.avi; *.wma; *.wmx; *.wm; *.wmv; *.wpl|MP3 Files|*.mp3|WAV Files|*.wav|Windows Media Files|*.mpa; *.asf; *.wmv; *.wma; *.wmx; *.wm|Playlists|*.wpl|All files|*.*";
 			openFileDialog1.ShowDialog();
-			string fileone = openFileDialog1.FileName;
+			string fileName = openFileDialog1.FileName;
 			// FileName stays empty when the dialog is cancelled after Reset, so nothing is played.
-			if(fileone != "")
+			if(fileName != "")
 			{
-				WMPLib.IWMPMedia dm = wmp.newMedia(fileone);
-				wmp.currentMedia = dm;
+				wmp.currentMedia = wmp.newMedia(fileName);
 				wmp.Ctlcontrols.play();
 			}
 		}
