@@ -249,26 +249,26 @@ namespace QuaviLor.Dashboard.PimsxmlCreator
 				{
 						if(!theProject.IsDirty)
 								return true;
-						DialogResult d = MessageBox.Show("Save the changes to this project?", "Pimsxml Creator", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
-						if(d == DialogResult.Yes)
+						DialogResult answer = MessageBox.Show("Save the changes to this project?", "Pimsxml Creator", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+						if(answer == DialogResult.Yes)
 								theProject.SaveProject();
-						return d == DialogResult.No || !theProject.IsDirty;
+						return answer == DialogResult.No || !theProject.IsDirty;
 				}
 
 				public void Build(string strFile)
 				{
-						Pimsxml p = new Pimsxml();
+						Pimsxml package = new Pimsxml();
 						if(theProject.Files != null)
 								foreach(FileClass f in theProject.Files)
-										p.AddFile(f.Filename, f.Folder);
-						p.ComponentName = theProject.ComponentName;
-						p.Publisher = theProject.Publisher;
-						p.SupportURL = theProject.SupportURL;
-						p.SupportEmail = theProject.SupportEmail;
-						p.Description = theProject.Description;
-						p.MainFile = theProject.MainFile;
-						p.RestartRequired = theProject.RestartRequired;
-						p.Serialize(strFile);
+										package.AddFile(f.Filename, f.Folder);
+						package.ComponentName = theProject.ComponentName;
+						package.Publisher = theProject.Publisher;
+						package.SupportURL = theProject.SupportURL;
+						package.SupportEmail = theProject.SupportEmail;
+						package.Description = theProject.Description;
+						package.MainFile = theProject.MainFile;
+						package.RestartRequired = theProject.RestartRequired;
+						package.Serialize(strFile);
 				}
 
 				private void menuNew_Click(object sender, System.EventArgs e)
@@ -299,16 +299,16 @@ namespace QuaviLor.Dashboard.PimsxmlCreator
 
 				private void menuBuild_Click(object sender, System.EventArgs e)
 				{
-						SaveFileDialog s = new SaveFileDialog();
-						s.Title = "Build Package";
-						s.Filter = "Component Install Packages|*.pimsxml";
-						s.DefaultExt = ".pimsxml";
-						if(s.ShowDialog() != DialogResult.OK)
+						SaveFileDialog saveDialog = new SaveFileDialog();
+						saveDialog.Title = "Build Package";
+						saveDialog.Filter = "Component Install Packages|*.pimsxml";
+						saveDialog.DefaultExt = ".pimsxml";
+						if(saveDialog.ShowDialog() != DialogResult.OK)
 								return;
 						try
 						{
-								Build(s.FileName);
-								MessageBox.Show("The package " + s.FileName + " was built.", "Pimsxml Creator", MessageBoxButtons.OK, MessageBoxIcon.Information);
+								Build(saveDialog.FileName);
+								MessageBox.Show("The package " + saveDialog.FileName + " was built.", "Pimsxml Creator", MessageBoxButtons.OK, MessageBoxIcon.Information);
 						}
 						catch(IOException ex)
 						{
@@ -328,12 +328,12 @@ namespace QuaviLor.Dashboard.PimsxmlCreator
 
 				private void btnAdd_Click(object sender, System.EventArgs e)
 				{
-						OpenFileDialog o = new OpenFileDialog();
-						o.Title = "Add Files to the " + cmbFolder.Text + " Folder";
-						o.Multiselect = true;
-						if(o.ShowDialog() != DialogResult.OK)
+						OpenFileDialog openDialog = new OpenFileDialog();
+						openDialog.Title = "Add Files to the " + cmbFolder.Text + " Folder";
+						openDialog.Multiselect = true;
+						if(openDialog.ShowDialog() != DialogResult.OK)
 								return;
-						foreach(string strFile in o.FileNames)
+						foreach(string strFile in openDialog.FileNames)
 								theProject.AddFile(strFile, cmbFolder.Text);
 						ShowProject();
 				}

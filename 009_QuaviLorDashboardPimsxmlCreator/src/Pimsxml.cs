@@ -81,7 +81,7 @@ namespace QuaviLor.Dashboard.PimsxmlCreator
 				/// </summary>
 				public void AddFile(string FilePath, string Folder)
 				{
-						FileStream theDataWriter = new FileStream(FilePath, FileMode.Open, FileAccess.Read);
+						FileStream theDataReader = new FileStream(FilePath, FileMode.Open, FileAccess.Read);
 						
 						FileInfo theFileInfo = new FileInfo(FilePath);
 						
@@ -89,9 +89,9 @@ namespace QuaviLor.Dashboard.PimsxmlCreator
 						
 						// The length is cast to int, so a file over 2 GB overflows here. A single
 						// Read call is assumed to fill the buffer.
-						theDataWriter.Read(FileData, 0, System.Convert.ToInt32(theFileInfo.Length));
+						theDataReader.Read(FileData, 0, System.Convert.ToInt32(theFileInfo.Length));
 						
-						theDataWriter.Close();
+						theDataReader.Close();
 						
 						// Create base64 string from this array
 						
@@ -132,9 +132,9 @@ namespace QuaviLor.Dashboard.PimsxmlCreator
 						
 						string B64String = theData.ComponentFiles.File[Index].FileData;
 						
-						byte[] thearray;
+						byte[] FileData;
 						
-						thearray = System.Convert.FromBase64String(B64String);
+						FileData = System.Convert.FromBase64String(B64String);
 						
 						// The support file path is the full target name plus ".extra", e.g.
 						// "a.dll" gives "a.dll.extra".
@@ -144,7 +144,7 @@ namespace QuaviLor.Dashboard.PimsxmlCreator
 						
 						FileStream theDataWriter = new FileStream(FilePath, FileMode.Create, FileAccess.Write);
 						
-						theDataWriter.Write(thearray, 0, thearray.Length);
+						theDataWriter.Write(FileData, 0, FileData.Length);
 						
 						theDataWriter.Close();
 						

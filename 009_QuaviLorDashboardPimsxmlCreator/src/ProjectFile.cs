@@ -163,11 +163,9 @@ namespace QuaviLor.Dashboard.PimsxmlCreator
 				/// </summary>
 				public void SaveProject(bool bShowDialog)
 				{
-						bool bTemp = true;
-						
 						// See if we don't have a project file.  If so then show the dialog
 						
-						if((strProjectFile == "")|(bShowDialog == bTemp))
+						if((strProjectFile == "")|bShowDialog)
 						{
 								SaveFileDialog theDialog = new SaveFileDialog();
 								theDialog.Title = "Save This Project";
