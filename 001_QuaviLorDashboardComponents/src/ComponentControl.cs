@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
 
-using ComponentInterface;
 using QuaviLor.Dashboard.Components.Attributes;
 using QuaviLor.Dashboard.Components.Controls;
 using QuaviLor.Dashboard;

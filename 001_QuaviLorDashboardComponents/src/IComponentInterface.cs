@@ -2,10 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace ComponentInterface
-{
-}
-
 namespace QuaviLor.Dashboard.Components
 {
 	/// <summary>
