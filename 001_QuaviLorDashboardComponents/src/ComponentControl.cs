@@ -170,8 +170,6 @@ namespace QuaviLor.Dashboard.Components {
         /// remove.
         /// </summary>
         public virtual void CreateComponentMenu() {
-            MenuItem[] mi = new MenuItem[20];
-
             thisComponentMenu = new ContextMenu();
 
             object[] att = GetType().GetCustomAttributes(false);
@@ -316,7 +314,7 @@ namespace QuaviLor.Dashboard.Components {
             RECT r;
             r = new RECT();
             uint hWndDash = FindWindow(null, "Codename: Dashboard");
-            GetWindowRect((int)Convert.ToInt32(hWndDash), ref r);
+            GetWindowRect(Convert.ToInt32(hWndDash), ref r);
             // A left edge of 0 or less is shifted right by 156. A positive left edge puts the form
             // just to the left of that window. For example, with r.left 1600 and FormWidth 200,
             // the form's left is 1400.
@@ -635,7 +633,7 @@ namespace QuaviLor.Dashboard.Components {
                 Point ptScreenLocation = PointToScreen(new Point(e.X, e.Y));
                 // The host is told the drop point before the window is reattached to the parent's
                 // handle.
-                bool bMovedComponents = ((IMainForm)(this.Parent)).ComponentStoppedMoving(Tag.ToString(), 
+                ((IMainForm)(this.Parent)).ComponentStoppedMoving(Tag.ToString(), 
                     ptScreenLocation.X, ptScreenLocation.Y);
 
                 SetParent(Convert.ToUInt32(Handle.ToInt32()), Convert.ToUInt32(Parent.Handle.ToInt32()));
