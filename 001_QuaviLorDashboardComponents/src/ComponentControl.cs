@@ -309,7 +309,7 @@ namespace QuaviLor.Dashboard.Components {
         protected System.Drawing.Point CalculateFormLocation(int FormWidth, int FormHeight) {
             int nTopLoc = -1;
             int nLeftLoc = -1;
-            int Bottom = -1;
+            int nScreenBottom = -1;
 
             RECT r;
             r = new RECT();
@@ -334,27 +334,27 @@ namespace QuaviLor.Dashboard.Components {
 
             PrefsClass pnParsePrefs = new PrefsClass();
             PrefsSerializer.Deserialize(ref pnParsePrefs);
-            Bottom = Screen.PrimaryScreen.WorkingArea.Bottom;
+            nScreenBottom = Screen.PrimaryScreen.WorkingArea.Bottom;
             int x;
             // The first screen whose device name contains the DockScreen preference supplies the
             // bottom edge. If no screen matches, the primary screen's working area is used.
             for (x = 0; x < Screen.AllScreens.Length; x++) {
                 if (Screen.AllScreens[x].DeviceName.IndexOf(pnParsePrefs.pnPrefs.DockScreen) != -1) {
-                    Bottom = Screen.AllScreens[x].WorkingArea.Bottom;
+                    nScreenBottom = Screen.AllScreens[x].WorkingArea.Bottom;
                     break;
                 }
             }
 
             // If the form would run past the working-area bottom, it is flipped upward so its
             // bottom lines up with this panel's bottom. It is clamped only if it still does not
-            // fit. For example, with Bottom 1040, top 900, FormHeight 300 and Height 100, the top
-            // becomes 900 - 300 + 100 = 700, which ends at 1000 and fits.
-            if (nTopLoc + FormHeight > Bottom) {
+            // fit. For example, with nScreenBottom 1040, top 900, FormHeight 300 and Height 100, the
+            // top becomes 900 - 300 + 100 = 700, which ends at 1000 and fits.
+            if (nTopLoc + FormHeight > nScreenBottom) {
                 nTopLoc -= FormHeight;
                 nTopLoc += Height;
 
-                if (nTopLoc + FormHeight > Bottom) {
-                    nTopLoc = Bottom - FormHeight;
+                if (nTopLoc + FormHeight > nScreenBottom) {
+                    nTopLoc = nScreenBottom - FormHeight;
                 }
             }
 
