@@ -83,7 +83,7 @@ namespace QuaviLor.Dashboard.Components
 				closeButton.Click +=new EventHandler(closeButton_Click);
 				closeButton.Show();
 			}
-			catch (Exception e) {}
+			catch (Exception) {}
 			this.BackColor = Color.White;
 		}
 		protected override void Dispose( bool disposing )
@@ -127,9 +127,8 @@ namespace QuaviLor.Dashboard.Components
 		{
 			int nBottom = this.ClientRectangle.Height;
 			Pen pen = new Pen(Color.Black, 1);
-			SolidBrush brAlmostWhite = new SolidBrush(Color.FromArgb(98, 119, 181));
 			Font fnt = new Font("Verdana", Convert.ToSingle(7.5), FontStyle.Bold);
-			SolidBrush brWhite = new SolidBrush(ComponentTextColor);
+			SolidBrush brText = new SolidBrush(ComponentTextColor);
 			// Background
 			try
 			{
@@ -138,7 +137,7 @@ namespace QuaviLor.Dashboard.Components
 				e.Graphics.DrawImage(bmpGradient, 0, 0, Width, 34);
 				e.Graphics.DrawImage(bmpGradient, 0, Height-34, Width, 34);
 			}
-			catch(Exception ge) {}
+			catch(Exception) {}
 
 			// Borders
 			e.Graphics.DrawLine(pen, 0, 0, Width, 0);
@@ -156,14 +155,13 @@ namespace QuaviLor.Dashboard.Components
 			// Title
 			try
 			{
-				e.Graphics.DrawString(strTitle, fnt, brWhite, new System.Drawing.Point(10, 13));
+				e.Graphics.DrawString(strTitle, fnt, brText, new System.Drawing.Point(10, 13));
 			}
-			catch(NullReferenceException nrge) {}
-			catch(ExternalException ee) {}
+			catch(NullReferenceException) {}
+			catch(ExternalException) {}
 			pen.Dispose();
-			brAlmostWhite.Dispose();
 			fnt.Dispose();
-			brWhite.Dispose();
+			brText.Dispose();
 		}
 
 		private void closeButton_Click(object sender, System.EventArgs e)
