@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
 
-using ComponentInterface;
 using QuaviLor.Dashboard.Components.Attributes;
 using QuaviLor.Dashboard.Components.Controls;
 using QuaviLor.Dashboard;
@@ -171,8 +170,6 @@ namespace QuaviLor.Dashboard.Components {
         /// remove.
         /// </summary>
         public virtual void CreateComponentMenu() {
-            MenuItem[] mi = new MenuItem[20];
-
             thisComponentMenu = new ContextMenu();
 
             object[] att = GetType().GetCustomAttributes(false);
@@ -312,12 +309,12 @@ namespace QuaviLor.Dashboard.Components {
         protected System.Drawing.Point CalculateFormLocation(int FormWidth, int FormHeight) {
             int nTopLoc = -1;
             int nLeftLoc = -1;
-            int Bottom = -1;
+            int nScreenBottom = -1;
 
             RECT r;
             r = new RECT();
             uint hWndDash = FindWindow(null, "Codename: Dashboard");
-            GetWindowRect((int)Convert.ToInt32(hWndDash), ref r);
+            GetWindowRect(Convert.ToInt32(hWndDash), ref r);
             // A left edge of 0 or less is shifted right by 156. A positive left edge puts the form
             // just to the left of that window. For example, with r.left 1600 and FormWidth 200,
             // the form's left is 1400.
@@ -337,27 +334,27 @@ namespace QuaviLor.Dashboard.Components {
 
             PrefsClass pnParsePrefs = new PrefsClass();
             PrefsSerializer.Deserialize(ref pnParsePrefs);
-            Bottom = Screen.PrimaryScreen.WorkingArea.Bottom;
+            nScreenBottom = Screen.PrimaryScreen.WorkingArea.Bottom;
             int x;
             // The first screen whose device name contains the DockScreen preference supplies the
             // bottom edge. If no screen matches, the primary screen's working area is used.
             for (x = 0; x < Screen.AllScreens.Length; x++) {
                 if (Screen.AllScreens[x].DeviceName.IndexOf(pnParsePrefs.pnPrefs.DockScreen) != -1) {
-                    Bottom = Screen.AllScreens[x].WorkingArea.Bottom;
+                    nScreenBottom = Screen.AllScreens[x].WorkingArea.Bottom;
                     break;
                 }
             }
 
             // If the form would run past the working-area bottom, it is flipped upward so its
             // bottom lines up with this panel's bottom. It is clamped only if it still does not
-            // fit. For example, with Bottom 1040, top 900, FormHeight 300 and Height 100, the top
-            // becomes 900 - 300 + 100 = 700, which ends at 1000 and fits.
-            if (nTopLoc + FormHeight > Bottom) {
+            // fit. For example, with nScreenBottom 1040, top 900, FormHeight 300 and Height 100, the
+            // top becomes 900 - 300 + 100 = 700, which ends at 1000 and fits.
+            if (nTopLoc + FormHeight > nScreenBottom) {
                 nTopLoc -= FormHeight;
                 nTopLoc += Height;
 
-                if (nTopLoc + FormHeight > Bottom) {
-                    nTopLoc = Bottom - FormHeight;
+                if (nTopLoc + FormHeight > nScreenBottom) {
+                    nTopLoc = nScreenBottom - FormHeight;
                 }
             }
 
@@ -636,7 +633,7 @@ namespace QuaviLor.Dashboard.Components {
                 Point ptScreenLocation = PointToScreen(new Point(e.X, e.Y));
                 // The host is told the drop point before the window is reattached to the parent's
                 // handle.
-                bool bMovedComponents = ((IMainForm)(this.Parent)).ComponentStoppedMoving(Tag.ToString(), 
+                ((IMainForm)(this.Parent)).ComponentStoppedMoving(Tag.ToString(), 
                     ptScreenLocation.X, ptScreenLocation.Y);
 
                 SetParent(Convert.ToUInt32(Handle.ToInt32()), Convert.ToUInt32(Parent.Handle.ToInt32()));
