@@ -16,8 +16,8 @@ namespace QuaviLor.Classes
 			public IntPtr hIcon;
 			public int iIcon;
 			public uint dwAttributes;
-			[MarshalAs(UnmanagedType.ByValTStr, SizeConst=256)] public string szDisplayName;
-			[MarshalAs(UnmanagedType.ByValTStr, SizeConst=80)] public string szTypeName;
+			[MarshalAs(UnmanagedType.ByValTStr, SizeConst=MAX_PATH)] public string szDisplayName;
+			[MarshalAs(UnmanagedType.ByValTStr, SizeConst=NAMESIZE)] public string szTypeName;
 		};
 
 		public const int NAMESIZE = 80;
@@ -183,8 +183,6 @@ namespace QuaviLor.Classes
 		{
 			Icon res;
 			
-			SHFILEINFO shfile = new SHFILEINFO();
-			uint sizeSHFILEINFO = (uint) Marshal.SizeOf(shfile);
 			uint suImage;
 			
 			if (iSize == IconSize.Large)
