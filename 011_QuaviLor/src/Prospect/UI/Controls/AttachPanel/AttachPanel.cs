@@ -68,8 +68,7 @@ namespace QuaviLor.Prospect.UI.Controls.AttachPanel
 			{
 				// A new LinkClass is built on every read; an index outside 0..LinkCount-1 throws
 				// from the ArrayList.
-				LinkClass lcClass = new LinkClass((((AttachLink)alLinks[Index]).Text),(((AttachLink)alLinks[Index]).Filename));
-				return lcClass;
+				return new LinkClass(((AttachLink)alLinks[Index]).Text,((AttachLink)alLinks[Index]).Filename);
 			}
 		}
 
