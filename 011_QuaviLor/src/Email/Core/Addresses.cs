@@ -16,22 +16,22 @@ namespace QuaviLor.Email.Core
 			}
 			else
 			{
-				string tmp;
-				if (SplitPos==-1) tmp=FullAddress;
+				string strName;
+				if (SplitPos==-1) strName=FullAddress;
 				else 
 				{
 					try
 					{
 						// The text before '<' without its trailing blanks, with quotes stripped
 						// ('<' as the first character is handled above).
-						tmp=FullAddress.Substring(0,SplitPos).TrimEnd().Replace("\"","");
+						strName=FullAddress.Substring(0,SplitPos).TrimEnd().Replace("\"","");
 					}
 					catch (ArgumentOutOfRangeException)
 					{
-						tmp=FullAddress;
+						strName=FullAddress;
 					}
 				}
-				return tmp;
+				return strName;
 			}
 		}
 
@@ -39,13 +39,13 @@ namespace QuaviLor.Email.Core
 		{
 			int SplitPos1=FullAddress.IndexOf('<');
 			int SplitPos2=FullAddress.IndexOf('>');
-			string tmp;
+			string strAddress;
 			// With only '>' present the text before it is kept.
-			if ((SplitPos1==-1&SplitPos2==-1)) tmp=FullAddress;
-			else if (SplitPos1==-1) tmp=FullAddress.Substring(0,SplitPos2);
-			else if (SplitPos2==-1) tmp=FullAddress.Substring(SplitPos1+1,FullAddress.Length-(SplitPos1+1));
-			else tmp=FullAddress.Substring(SplitPos1+1,SplitPos2-SplitPos1-1);
-			return tmp;
+			if ((SplitPos1==-1&SplitPos2==-1)) strAddress=FullAddress;
+			else if (SplitPos1==-1) strAddress=FullAddress.Substring(0,SplitPos2);
+			else if (SplitPos2==-1) strAddress=FullAddress.Substring(SplitPos1+1,FullAddress.Length-(SplitPos1+1));
+			else strAddress=FullAddress.Substring(SplitPos1+1,SplitPos2-SplitPos1-1);
+			return strAddress;
 		}
 
 	}
