@@ -126,7 +126,7 @@ namespace QuaviLor.Dashboard
 
 				else if (Path.GetExtension(ifList[t].DLLName) == ".dul")
 				{
-					DulComponents lol = new DulComponents();
+					DulComponents dulComponents = new DulComponents();
 					strDulPath = Application.StartupPath + "\\Downloaded Components\\" + ifList[t].DLLName;
 					
 					// If a .dul file is missing, its own path is kept so the File.Exists check
@@ -136,7 +136,7 @@ namespace QuaviLor.Dashboard
 					
 					else
 					{
-						strPath = lol.GetComponentBinary(strDulPath);
+						strPath = dulComponents.GetComponentBinary(strDulPath);
 						// An empty result from GetComponentBinary drops the entry from all three
 						// pin groups. The empty path then fails File.Exists below and is also
 						// reported as not found.
@@ -152,8 +152,7 @@ namespace QuaviLor.Dashboard
 
 				if (!File.Exists(strPath))
 				{
-					AssemblyIgnoreLoad again = new AssemblyIgnoreLoad("System.IO.FileNotFoundException", "File Was Not Found", Path.GetFileName(ifList[t].DLLName), false);
-					alIgnoreLoad.Add(again);
+					alIgnoreLoad.Add(new AssemblyIgnoreLoad("System.IO.FileNotFoundException", "File Was Not Found", Path.GetFileName(ifList[t].DLLName), false));
 					continue;
 				}
 
@@ -164,40 +163,34 @@ namespace QuaviLor.Dashboard
 					continue;
 				}
 				
-				Assembly a;
-				try{a = Assembly.LoadFrom(strPath);}
+				Assembly assembly;
+				try{assembly = Assembly.LoadFrom(strPath);}
 				catch (System.IO.FileLoadException fl)
 				{
-					AssemblyIgnoreLoad again = new AssemblyIgnoreLoad("System.IO.FileLoadException", fl.Message, Path.GetFileName(ifList[t].DLLName), false);
-					alIgnoreLoad.Add(again);
+					alIgnoreLoad.Add(new AssemblyIgnoreLoad("System.IO.FileLoadException", fl.Message, Path.GetFileName(ifList[t].DLLName), false));
 					continue;
 				}
 				catch (System.ArgumentNullException an)
 				{
-					AssemblyIgnoreLoad again = new AssemblyIgnoreLoad("System.ArgumentNullException", an.Message, Path.GetFileName(ifList[t].DLLName), false);
-					alIgnoreLoad.Add(again);
+					alIgnoreLoad.Add(new AssemblyIgnoreLoad("System.ArgumentNullException", an.Message, Path.GetFileName(ifList[t].DLLName), false));
 					continue;
 				}
 				catch (System.ArgumentException ae)
 				{
-					AssemblyIgnoreLoad again = new AssemblyIgnoreLoad("System.ArgumentException", ae.Message, Path.GetFileName(ifList[t].DLLName), false);
-					alIgnoreLoad.Add(again);
+					alIgnoreLoad.Add(new AssemblyIgnoreLoad("System.ArgumentException", ae.Message, Path.GetFileName(ifList[t].DLLName), false));
 					continue;
 				}
 				catch (System.BadImageFormatException bif)
 				{
-					AssemblyIgnoreLoad again = new AssemblyIgnoreLoad("System.BadImageFormatException", bif.Message, Path.GetFileName(ifList[t].DLLName), false);
-					alIgnoreLoad.Add(again);
+					alIgnoreLoad.Add(new AssemblyIgnoreLoad("System.BadImageFormatException", bif.Message, Path.GetFileName(ifList[t].DLLName), false));
 					continue;
 				}
 
 				Type[] myTypes;
-				try{myTypes = a.GetTypes();}
+				try{myTypes = assembly.GetTypes();}
 				catch (System.Reflection.ReflectionTypeLoadException rtle)
 				{
-					AssemblyIgnoreLoad again;
-					again = new AssemblyIgnoreLoad(rtle.GetType().FullName, rtle.Message, ifList[t].DLLName, true);
-					alIgnoreLoad.Add(again);
+					alIgnoreLoad.Add(new AssemblyIgnoreLoad(rtle.GetType().FullName, rtle.Message, ifList[t].DLLName, true));
 					continue;
 				}
 				if (myTypes == null)
@@ -251,8 +244,7 @@ namespace QuaviLor.Dashboard
 								cef.Website = extraFile.SupportURL;
 								cef.ShowDialog();
 
-								AssemblyIgnoreLoad again = new AssemblyIgnoreLoad(eX.GetType().FullName, eX.Message, ifList[t].DLLName, true);
-								alIgnoreLoad.Add(again);
+								alIgnoreLoad.Add(new AssemblyIgnoreLoad(eX.GetType().FullName, eX.Message, ifList[t].DLLName, true));
 								PrefsSerializer.Serialize(ref myPrefs);
 								continue;
 							}
@@ -328,7 +320,7 @@ namespace QuaviLor.Dashboard
 			ArrayList alIgnoreLoad = new ArrayList();
 			PrefsClass myPrefs = new PrefsClass();
 			PrefsSerializer.Deserialize(ref myPrefs);
-			bool bMinimized = false;
+			bool bDropped = false;
 			int curHeight = 0;
 			for (int i = 0 ; i < alComponents.Count ; i ++)
 			{
@@ -355,14 +347,14 @@ namespace QuaviLor.Dashboard
 				}
 				catch(System.Exception exX)
 				{
-					InstalledFeature lol = ((IComponentInterface)alComponents[i]).MyFeature;
+					InstalledFeature feature = ((IComponentInterface)alComponents[i]).MyFeature;
 
-					string extraName = Path.GetFileName(lol.DLLName) + ".extra";
+					string extraName = Path.GetFileName(feature.DLLName) + ".extra";
 					ExtraPimsXml extraFile = new ExtraPimsXml();
 					if (File.Exists(Application.StartupPath + "\\Downloaded Components\\" + extraName))
 						ExtraSerializer.Deserialize(ref extraFile, Application.StartupPath + "\\Downloaded Components\\" + extraName);
 					ComponentExceptionForm cef = new ComponentExceptionForm();
-					cef.DLL = lol.DLLName;
+					cef.DLL = feature.DLLName;
 					cef.ExceptionText = exX.ToString();
 					cef.SupportEmail = extraFile.SupportEmail;
 					cef.Website = extraFile.SupportURL;
@@ -373,29 +365,28 @@ namespace QuaviLor.Dashboard
 					// curHeight is not advanced for the removed component, so the next one takes
 					// its Top position.
 					alComponents.RemoveAt(i);
-					AssemblyIgnoreLoad again = new AssemblyIgnoreLoad(exX.GetType().FullName, exX.Message, lol.DLLName, true);
-					alIgnoreLoad.Add(again);
+					alIgnoreLoad.Add(new AssemblyIgnoreLoad(exX.GetType().FullName, exX.Message, feature.DLLName, true));
 					switch (strPinLocation)
 					{
 						case "Top":
-							myPrefs.igTopPin.RemoveFeature(lol.DLLName);
+							myPrefs.igTopPin.RemoveFeature(feature.DLLName);
 							break;
 
 						case "Bottom":
-							myPrefs.igBottomPin.RemoveFeature(lol.DLLName);
+							myPrefs.igBottomPin.RemoveFeature(feature.DLLName);
 							break;
 
 						case "None":
-							myPrefs.igNonePin.RemoveFeature(lol.DLLName);
+							myPrefs.igNonePin.RemoveFeature(feature.DLLName);
 							break;
 					}
 					PrefsSerializer.Serialize(ref myPrefs);
 					// The current entry was removed from alComponents, so stepping i back makes
 					// the next pass visit the item that shifted into slot i.
 					i -= 1;
-					// Despite its name, this flag only records that a component was dropped, so
-					// the remaining ones are re-stacked and re-tagged after the loop.
-					bMinimized = true;
+					// A component was dropped, so the remaining ones are re-stacked and re-tagged
+					// after the loop.
+					bDropped = true;
 					continue;
 				}
 				// Height 19 is treated as the minimized state throughout this class.
@@ -407,7 +398,7 @@ namespace QuaviLor.Dashboard
 				curHeight += ((IComponentInterface)alComponents[i]).Height;
 			}
 			
-			if (bMinimized)
+			if (bDropped)
 				ReTagComponents();
 			return alIgnoreLoad;
 		}
@@ -454,8 +445,8 @@ namespace QuaviLor.Dashboard
                 strPath = DLLPath;
             else if (Path.GetExtension(DLLPath) == ".dul")
             {
-                DulComponents lol = new DulComponents();
-                strPath = lol.GetComponentBinary(DLLPath);
+                DulComponents dulComponents = new DulComponents();
+                strPath = dulComponents.GetComponentBinary(DLLPath);
             }
 
             // An empty path comes from a .dul that yields no binary, or from an extension that is
@@ -466,32 +457,28 @@ namespace QuaviLor.Dashboard
             if (!File.Exists(strPath))
                 return new AssemblyIgnoreLoad("System.IO.FileNotFoundException", "Component could not be loaded. The component's file is midding.", strPath, false);
 
-            Assembly a;
-            AssemblyIgnoreLoad again = null;
-            try { a = Assembly.LoadFrom(strPath); }
+            Assembly assembly;
+            AssemblyIgnoreLoad failure = null;
+            try { assembly = Assembly.LoadFrom(strPath); }
             catch (System.IO.FileLoadException fl)
             {
-                again = new AssemblyIgnoreLoad("System.IO.FileLoadException", fl.Message, Path.GetFileName(strPath), false);
-                return again;
+                return new AssemblyIgnoreLoad("System.IO.FileLoadException", fl.Message, Path.GetFileName(strPath), false);
             }
             catch (System.ArgumentNullException an)
             {
-                again = new AssemblyIgnoreLoad("System.ArgumentNullException", an.Message, Path.GetFileName(strPath), false);
-                return again;
+                return new AssemblyIgnoreLoad("System.ArgumentNullException", an.Message, Path.GetFileName(strPath), false);
             }
             catch (System.ArgumentException ae)
             {
-                again = new AssemblyIgnoreLoad("System.ArgumentException", ae.Message, Path.GetFileName(strPath), false);
-                return again;
+                return new AssemblyIgnoreLoad("System.ArgumentException", ae.Message, Path.GetFileName(strPath), false);
             }
             catch (System.BadImageFormatException bif)
             {
-                again = new AssemblyIgnoreLoad("System.BadImageFormatException", bif.Message, Path.GetFileName(strPath), false);
-                return again;
+                return new AssemblyIgnoreLoad("System.BadImageFormatException", bif.Message, Path.GetFileName(strPath), false);
             }
 
             Type[] myTypes;
-            try { myTypes = a.GetTypes(); }
+            try { myTypes = assembly.GetTypes(); }
             catch (System.Reflection.ReflectionTypeLoadException rtle)
             {
                 return new AssemblyIgnoreLoad("System.Reflection.ReflectionTypeLoadException", rtle.Message, strPath, false);
@@ -548,7 +535,7 @@ namespace QuaviLor.Dashboard
                             // Only the failure report is kept and the loop continues with the next
                             // type. If a later type succeeds, it is added too, but the returned
                             // report still describes this failure.
-                            again = new AssemblyIgnoreLoad(eX.GetType().FullName, eX.Message, Path.GetFileName(DLLPath), true);
+                            failure = new AssemblyIgnoreLoad(eX.GetType().FullName, eX.Message, Path.GetFileName(DLLPath), true);
                             PrefsSerializer.Serialize(ref myPrefs);
                             continue;
                         }
@@ -577,7 +564,7 @@ namespace QuaviLor.Dashboard
                         ((IComponentInterface)(alComponents[alComponents.Count - 1])).LastHeight = nHeight;
                         ((IComponentInterface)(alComponents[alComponents.Count - 1])).ComponentTitle = strTitle;
                         ((IComponentInterface)(alComponents[alComponents.Count - 1])).MyFeature = new InstalledFeature(Path.GetFileName(DLLPath), false, nHeight, strTitle);
-                        again = InitializeSingleComponent(alComponents[alComponents.Count - 1]) ?? again;
+                        failure = InitializeSingleComponent(alComponents[alComponents.Count - 1]) ?? failure;
                         bBreak = true;
                         break;
                     }
@@ -586,7 +573,7 @@ namespace QuaviLor.Dashboard
                     break;
             }
             SizeUserControl();
-            return again;
+            return failure;
         }
         
 		private AssemblyIgnoreLoad InitializeSingleComponent(object objComponent)
@@ -621,14 +608,14 @@ namespace QuaviLor.Dashboard
 			{
 				// On failure the component is removed from the list and its prefs, and the failure
 				// is returned; no handler runs on the disposed object.
-				InstalledFeature lol = ((IComponentInterface)objComponent).MyFeature;
+				InstalledFeature feature = ((IComponentInterface)objComponent).MyFeature;
 
-				string extraName = Path.GetFileName(lol.DLLName) + ".extra";
+				string extraName = Path.GetFileName(feature.DLLName) + ".extra";
 				ExtraPimsXml extraFile = new ExtraPimsXml();
 				if (File.Exists(Application.StartupPath + "\\Downloaded Components\\" + extraName))
 					ExtraSerializer.Deserialize(ref extraFile, Application.StartupPath + "\\Downloaded Components\\" + extraName);
 				ComponentExceptionForm cef = new ComponentExceptionForm();
-				cef.DLL = lol.DLLName;
+				cef.DLL = feature.DLLName;
 				cef.ExceptionText = exX.ToString();
 				cef.SupportEmail = extraFile.SupportEmail;
 				cef.Website = extraFile.SupportURL;
@@ -640,19 +627,19 @@ namespace QuaviLor.Dashboard
 				switch (strPinLocation)
 				{
 					case "Top":
-						myPrefs.igTopPin.RemoveFeature(lol.DLLName);
+						myPrefs.igTopPin.RemoveFeature(feature.DLLName);
 						break;
 
 					case "Bottom":
-						myPrefs.igBottomPin.RemoveFeature(lol.DLLName);
+						myPrefs.igBottomPin.RemoveFeature(feature.DLLName);
 						break;
 
 					case "None":
-						myPrefs.igNonePin.RemoveFeature(lol.DLLName);
+						myPrefs.igNonePin.RemoveFeature(feature.DLLName);
 						break;
 				}
 				PrefsSerializer.Serialize(ref myPrefs);
-				return new AssemblyIgnoreLoad(exX.GetType().FullName, exX.Message, lol.DLLName, true);
+				return new AssemblyIgnoreLoad(exX.GetType().FullName, exX.Message, feature.DLLName, true);
 			}
 			if (((IComponentInterface)objComponent).Height == 19)
 				((IComponentInterface)objComponent).ComponentMinimized();
@@ -764,28 +751,28 @@ namespace QuaviLor.Dashboard
 		public void ComponentDragged(int MyTag, int ComponentTag)
 		{
 			IMainFormCred.CheckCredentials(Assembly.GetCallingAssembly(), Assembly.GetExecutingAssembly());
-			int ct = -1;
-			int cnt = -1;
-			// ct is the index of the drop target and cnt is the index of the dragged component.
-			// The else-if means that if both tags are equal, only ct is set.
+			int nTarget = -1;
+			int nDragged = -1;
+			// nTarget is the index of the drop target and nDragged the index of the dragged
+			// component. The else-if means that if both tags are equal, only nTarget is set.
 			for (int i = 0 ; i < alComponents.Count ; i ++)
 			{
 				if (((IComponentInterface)alComponents[i]).Tag == MyTag)
 				{
-					ct = i;
+					nTarget = i;
 				}
 				else if (((IComponentInterface)alComponents[i]).Tag == ComponentTag)
 				{
-					cnt = i;
+					nDragged = i;
 				}
 			}
 
 			object thisComponent;
-			// If the dragged tag was not found, cnt stays -1 and ArrayList indexing throws
+			// If the dragged tag was not found, nDragged stays -1 and ArrayList indexing throws
 			// ArgumentOutOfRangeException, so the drag is ignored.
 			try
 			{
-				thisComponent = alComponents[cnt];
+				thisComponent = alComponents[nDragged];
 			}
 			catch (System.ArgumentOutOfRangeException)
 			{
@@ -796,24 +783,25 @@ namespace QuaviLor.Dashboard
 				return;
 			}
 
-			alComponents.RemoveAt(cnt);
-			// Dropping onto a component below it (cnt > ct) inserts at the target's index, so the
-			// dragged component sits above the target. Dropping onto one below (cnt < ct) inserts
-			// at ct-1 because removal shifted the target up one slot. For example, with cnt=1 and
-			// ct=3, the target moves to index 2 and the component is inserted at 2, ahead of it.
-			if (cnt > ct)
+			alComponents.RemoveAt(nDragged);
+			// Dropping onto a component above it (nDragged > nTarget) inserts at the target's index,
+			// so the dragged component sits above the target. Dropping onto one below
+			// (nDragged < nTarget) inserts at nTarget-1 because removal shifted the target up one
+			// slot. For example, with nDragged=1 and nTarget=3, the target moves to index 2 and the
+			// component is inserted at 2, ahead of it.
+			if (nDragged > nTarget)
 			{
-				alComponents.Insert(ct, thisComponent);
+				alComponents.Insert(nTarget, thisComponent);
 			}
 			else
 			{
-				if (ct == 0)
+				if (nTarget == 0)
 				{
 					alComponents.Insert(0, thisComponent);
 				}
 				else
 				{
-					alComponents.Insert(ct-1, thisComponent);
+					alComponents.Insert(nTarget-1, thisComponent);
 				}
 			}
 			ReTagComponents();
@@ -1117,16 +1105,16 @@ namespace QuaviLor.Dashboard
 		{
 			// Components being dragged are left out, so the control shrinks while a drag is in
 			// progress.
-			int n = 0;
+			int nHeight = 0;
 			for (int t = 0 ; t < alComponents.Count ; t ++)
 			{
 				IComponentInterface ici = (IComponentInterface)alComponents[t];
 				if (ici.BeingDragged == false)
 				{
-					n += ici.Height;
+					nHeight += ici.Height;
 				}
 			}
-			this.Height = n;
+			this.Height = nHeight;
 			// Listeners are notified on every resize, including each timer tick.
 			if (ComponentSetChanged != null)
 			{
@@ -1140,10 +1128,9 @@ namespace QuaviLor.Dashboard
 			// re-theming still leaves the new theme stored. The background is rebuilt from it.
 			currentTheme = new ThemeClass(strTheme, true);
 			CreateBackgroundImage();
-			string strCurrentTheme = strTheme;
 			PrefsClass myPrefs = new PrefsClass();
 			PrefsSerializer.Deserialize(ref myPrefs);
-			myPrefs.pnPrefs.strCurrentTheme = strCurrentTheme;
+			myPrefs.pnPrefs.strCurrentTheme = strTheme;
 			PrefsSerializer.Serialize(ref myPrefs);
 
 			this.Invalidate();
@@ -1218,7 +1205,7 @@ namespace QuaviLor.Dashboard
 			// The loop draws the theme background every 3 pixels down the 1000-pixel bitmap, with
 			// 3 extra rows: 333 + 3 = 336 draws. A NullReferenceException from a missing theme
 			// image is swallowed on each iteration.
-			for (int i = 0 ; i < ((int)(bmpBackground.Height/3))+3 ; i ++)
+			for (int i = 0 ; i < (bmpBackground.Height/3)+3 ; i ++)
 			{
 				try
 				{
