@@ -159,12 +159,12 @@ namespace QuaviLor.Dashboard.UI
 						else //otherwise notify the user that loading failed
 						{
 							alIgnoredComponents.Add(newComponent);
-							JCMLib.NotifyIconEx baloon = new JCMLib.NotifyIconEx();
-							baloon.Icon = new System.Drawing.Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("QuaviLor.Dashboard.Images.dashboard-newicon.ico"));
-							baloon.BalloonClick += new EventHandler(IgnoreIcon_BalloonClick);
-							baloon.Click += new EventHandler(IgnoreIcon_BalloonClick);
-							baloon.Visible = true;
-							baloon.ShowBalloon("Component Load Failure", "Some components could not be loaded. Click here to view detailed information", JCMLib.NotifyIconEx.NotifyInfoFlags.Info, 10000);
+							JCMLib.NotifyIconEx balloon = new JCMLib.NotifyIconEx();
+							balloon.Icon = new System.Drawing.Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("QuaviLor.Dashboard.Images.dashboard-newicon.ico"));
+							balloon.BalloonClick += new EventHandler(IgnoreIcon_BalloonClick);
+							balloon.Click += new EventHandler(IgnoreIcon_BalloonClick);
+							balloon.Visible = true;
+							balloon.ShowBalloon("Component Load Failure", "Some components could not be loaded. Click here to view detailed information", JCMLib.NotifyIconEx.NotifyInfoFlags.Info, 10000);
 						}
 
 					}
@@ -431,7 +431,7 @@ namespace QuaviLor.Dashboard.UI
 			this.panel4.Name = "panel4";
 			this.panel4.Size = new System.Drawing.Size(156, 8);
 			this.panel4.TabIndex = 7;
-			this.panel4.Paint += new System.Windows.Forms.PaintEventHandler(this.panel3_Paint);
+			this.panel4.Paint += new System.Windows.Forms.PaintEventHandler(this.panel4_Paint);
 			// 
 			// timer1
 			// 
@@ -579,12 +579,12 @@ namespace QuaviLor.Dashboard.UI
 			
 			if(alIgnoredComponents.Count > 0)
 			{
-				JCMLib.NotifyIconEx baloon = new JCMLib.NotifyIconEx();
-				baloon.Icon = new System.Drawing.Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("QuaviLor.Dashboard.Images.dashboard-newicon.ico"));
-				baloon.BalloonClick += new EventHandler(IgnoreIcon_BalloonClick);
-				baloon.Click += new EventHandler(IgnoreIcon_BalloonClick);
-				baloon.Visible = true;
-				baloon.ShowBalloon("Component Load Failure", "Some components could not be loaded. Click here to view detailed information", JCMLib.NotifyIconEx.NotifyInfoFlags.Info, 10000);
+				JCMLib.NotifyIconEx balloon = new JCMLib.NotifyIconEx();
+				balloon.Icon = new System.Drawing.Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("QuaviLor.Dashboard.Images.dashboard-newicon.ico"));
+				balloon.BalloonClick += new EventHandler(IgnoreIcon_BalloonClick);
+				balloon.Click += new EventHandler(IgnoreIcon_BalloonClick);
+				balloon.Visible = true;
+				balloon.ShowBalloon("Component Load Failure", "Some components could not be loaded. Click here to view detailed information", JCMLib.NotifyIconEx.NotifyInfoFlags.Info, 10000);
 			}
 
 			// CheckPreferences throws a DashboardThemeException when the theme name is null or
@@ -887,7 +887,7 @@ namespace QuaviLor.Dashboard.UI
 			pHighlight.Dispose();
 		}
 
-		private void panel3_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+		private void panel4_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
 			if(currentTheme == null)
 			{
