@@ -18,10 +18,10 @@ namespace QuaviLor.Dashboard
 			if(bCallingAssemblyKey==null)
 				throw new DashboardSecurityException("An assembly attempted to call Dashboard without valid credentials",callingAssembly);
 
-			string tk1 = Convert.ToBase64String(bThisAssemblyKey,0,bThisAssemblyKey.Length);
-			string tk2 = Convert.ToBase64String(bCallingAssemblyKey,0,bCallingAssemblyKey.Length);
+			string strThisKey = Convert.ToBase64String(bThisAssemblyKey,0,bThisAssemblyKey.Length);
+			string strCallingKey = Convert.ToBase64String(bCallingAssemblyKey,0,bCallingAssemblyKey.Length);
 
-			if(tk1!=tk2)
+			if(strThisKey!=strCallingKey)
 				throw new DashboardSecurityException("An assembly attempted to call Dashboard without valid credentials",callingAssembly);
 		}
 	}
