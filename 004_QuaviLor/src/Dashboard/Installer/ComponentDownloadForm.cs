@@ -119,7 +119,7 @@ namespace QuaviLor.Dashboard.Installer
 		}
 		#endregion
 
-        [DllImport("downloader.dll")]public static extern uint DownloadFile(string Server, string URL, string Filename, InitializeDownloadHandler x, ProgressHandler y, CompleteHandler z);
+        [DllImport("downloader.dll")]public static extern uint DownloadFile(string Server, string URL, string Filename, InitializeDownloadHandler init, ProgressHandler progress, CompleteHandler complete);
         public delegate void InitializeDownloadHandler(uint uProgress, uint uStep);
         public delegate void ProgressHandler(uint uStep);
         public delegate void CompleteHandler();
@@ -147,7 +147,7 @@ namespace QuaviLor.Dashboard.Installer
             theEvent.Set();
         }
 
-        private void Progress(uint uProgress)
+        private void Progress(uint uStep)
         {
             progressBar1.PerformStep();
         }

@@ -168,27 +168,27 @@ namespace QuaviLor.Dashboard.Installer
 
                 for(int i=0;i<p.NumberOfFiles;i++)
                 {
-                    string FilePath = p.GetFileFolder(i);
+                    string FileFolder = p.GetFileFolder(i);
                     // Only the name is kept, so each file is written inside its install folder.
-                    string FileToRead = Path.GetFileName(p.GetFileName(i));
+                    string FileName = Path.GetFileName(p.GetFileName(i));
 
-                    if (FilePath =="Components")
+                    if (FileFolder =="Components")
                     {
                         try
                         {
-                            p.SaveFile(sPath + @"\Downloaded Components\" + FileToRead, i);
+                            p.SaveFile(sPath + @"\Downloaded Components\" + FileName, i);
                         }
                         catch(System.IO.IOException)
                         {
                             bOverwrite = true;
                             MessageBox.Show("The component you are attempting to install is currently in use. Dashboard must restart to install this component.","Restart Required", MessageBoxButtons.OK,MessageBoxIcon.Information);
-                            Process[] atDLs = Process.GetProcessesByName("dbstart");
+                            Process[] dbstartProcesses = Process.GetProcessesByName("dbstart");
                             SendMessage(Convert.ToInt32(lHandle), 1025,0,0);
-                            if(atDLs.Length>0)
-                                atDLs[0].WaitForExit();
+                            if(dbstartProcesses.Length>0)
+                                dbstartProcesses[0].WaitForExit();
                             try
                             {
-                                p.SaveFile(sPath + @"\Downloaded Components\" + FileToRead, i);
+                                p.SaveFile(sPath + @"\Downloaded Components\" + FileName, i);
                             }
                             catch(System.IO.IOException)
                             {
@@ -201,19 +201,19 @@ namespace QuaviLor.Dashboard.Installer
                     {
                         try
                         {
-                            p.SaveFile(sPath + @"\Images\" + FileToRead, i);
+                            p.SaveFile(sPath + @"\Images\" + FileName, i);
                         }
                         catch(System.IO.IOException)
                         {
                             bOverwrite = true;
                             MessageBox.Show("The component you are attempting to install is currently in use. Dashboard must restart to install this component.","Restart Required", MessageBoxButtons.OK,MessageBoxIcon.Information);
-                            Process[] atDLs = Process.GetProcessesByName("dbstart");
+                            Process[] dbstartProcesses = Process.GetProcessesByName("dbstart");
                             SendMessage(Convert.ToInt32(lHandle), 1025,0,0);
-                            if(atDLs.Length>0)
-                                atDLs[0].WaitForExit();
+                            if(dbstartProcesses.Length>0)
+                                dbstartProcesses[0].WaitForExit();
                             try
                             {
-                                p.SaveFile(sPath + @"\Images\" + FileToRead, i);
+                                p.SaveFile(sPath + @"\Images\" + FileName, i);
                             }
                             catch(System.IO.IOException)
                             {
@@ -226,8 +226,7 @@ namespace QuaviLor.Dashboard.Installer
                 if(bOverwrite)
                 {
                     Process restart = new Process();
-                    ProcessStartInfo ps = new ProcessStartInfo(sPath + "/dbstart.exe");
-                    restart.StartInfo = ps;
+                    restart.StartInfo = new ProcessStartInfo(sPath + "/dbstart.exe");
                     restart.Start();
                     restart.WaitForInputIdle();
                 }
@@ -278,15 +277,15 @@ namespace QuaviLor.Dashboard.Installer
             Assembly asmDBComponentNew;
 
             asmDBComponentNew = Assembly.LoadFrom(strAssembly);
-            Type[] atmCN = asmDBComponentNew.GetTypes();
+            Type[] typeArray = asmDBComponentNew.GetTypes();
 
-            if(atmCN==null)
+            if(typeArray==null)
             {
                 return;
             }
-            foreach(Type tmCN in atmCN)
+            foreach(Type type in typeArray)
             {
-                Type[] interfaceArray = tmCN.GetInterfaces();
+                Type[] interfaceArray = type.GetInterfaces();
 
                 if(interfaceArray == null)
                 {
@@ -297,8 +296,7 @@ namespace QuaviLor.Dashboard.Installer
                 {
                     if(interfaceType.FullName=="QuaviLor.Dashboard.Components.IComponentInterface")
                     {
-                        Object o = Activator.CreateInstance(tmCN);
-                        ((IComponentInterface)o).ComponentInstalled();
+                        ((IComponentInterface)Activator.CreateInstance(type)).ComponentInstalled();
                         return;
                     }
                 }
@@ -317,20 +315,20 @@ namespace QuaviLor.Dashboard.Installer
                 MessageBox.Show("The file you are attempting to install does not appear to be a valid PimsXml file. Dashboard cannot install this file.","Invalid PimsXml file",MessageBoxButtons.OK,MessageBoxIcon.Information);
                 return;
             }
-            InstallComponentForm t = new InstallComponentForm();
-            t.ComponentName=p.ComponentName;
-            t.Publisher = p.Publisher;
-            t.SupportURL = p.SupportURL;
-            t.Description = p.Description;
+            InstallComponentForm form = new InstallComponentForm();
+            form.ComponentName=p.ComponentName;
+            form.Publisher = p.Publisher;
+            form.SupportURL = p.SupportURL;
+            form.Description = p.Description;
 
-            if(t.ShowDialog()==DialogResult.OK)
+            if(form.ShowDialog()==DialogResult.OK)
                 InstallFromFile(Filepath);
         }
 
         public static void InstallFromInternet(string URL)
         {
-            InternetInstallForm t = new InternetInstallForm();
-            DialogResult d = t.ShowDialog();
+            InternetInstallForm form = new InternetInstallForm();
+            DialogResult d = form.ShowDialog();
             if(d==DialogResult.OK)
             {
                 ComponentDownloadForm dl = new ComponentDownloadForm();

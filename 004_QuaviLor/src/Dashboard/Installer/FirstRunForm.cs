@@ -147,8 +147,8 @@ namespace QuaviLor.Dashboard.Installer
                 {
                     string strName="";
                     string strDesc="";
-                    AssemblyLoader l = (AssemblyLoader)adCheck.CreateInstanceAndUnwrap("handler","QuaviLor.Dashboard.AssemblyLoader");
-                    if(l.GetAssemblyInformation(System.IO.Path.GetFileName(file),ref strName,ref strDesc))
+                    AssemblyLoader loader = (AssemblyLoader)adCheck.CreateInstanceAndUnwrap("handler","QuaviLor.Dashboard.AssemblyLoader");
+                    if(loader.GetAssemblyInformation(System.IO.Path.GetFileName(file),ref strName,ref strDesc))
                         this.checkedListBox1.Items.Add(new CheckBoxItem(strName, file), CheckState.Unchecked);
                 }
             }
