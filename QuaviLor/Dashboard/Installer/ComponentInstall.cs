@@ -47,10 +47,10 @@ namespace QuaviLor.Dashboard.Installer
             if(bCallingAssemblyKey==null)
                 throw new DashboardSecurityException("An assembly attempted to circumvent user interaction for a component installation",Assembly.GetCallingAssembly());
 
-            string tk1 = Convert.ToBase64String(bThisAssemblyKey,0,bThisAssemblyKey.Length);
-            string tk2 = Convert.ToBase64String(bCallingAssemblyKey,0,bCallingAssemblyKey.Length);
+            string strThisKey = Convert.ToBase64String(bThisAssemblyKey,0,bThisAssemblyKey.Length);
+            string strCallingKey = Convert.ToBase64String(bCallingAssemblyKey,0,bCallingAssemblyKey.Length);
 
-            if(tk1!=tk2)
+            if(strThisKey!=strCallingKey)
                 throw new DashboardSecurityException("An assembly attempted to circumvent user interaction for a component installation",Assembly.GetCallingAssembly());
 
             InstallFromFile(Filepath,false,false);
@@ -67,10 +67,10 @@ namespace QuaviLor.Dashboard.Installer
             if(bCallingAssemblyKey==null)
                 throw new DashboardSecurityException("An assembly attempted to circumvent user interaction for a component installation",Assembly.GetCallingAssembly());
 
-            string tk1 = Convert.ToBase64String(bThisAssemblyKey,0,bThisAssemblyKey.Length);
-            string tk2 = Convert.ToBase64String(bCallingAssemblyKey,0,bCallingAssemblyKey.Length);
+            string strThisKey = Convert.ToBase64String(bThisAssemblyKey,0,bThisAssemblyKey.Length);
+            string strCallingKey = Convert.ToBase64String(bCallingAssemblyKey,0,bCallingAssemblyKey.Length);
 
-            if(tk1!=tk2)
+            if(strThisKey!=strCallingKey)
                 throw new DashboardSecurityException("An assembly attempted to circumvent user interaction for a component installation",Assembly.GetCallingAssembly());
 
             InstallFromFile(Filepath,bIgnoreExists,false);
@@ -87,10 +87,10 @@ namespace QuaviLor.Dashboard.Installer
             if(bCallingAssemblyKey==null)
                 throw new DashboardSecurityException("An assembly attempted to circumvent user interaction for a component installation",Assembly.GetCallingAssembly());
 
-            string tk1 = Convert.ToBase64String(bThisAssemblyKey,0,bThisAssemblyKey.Length);
-            string tk2 = Convert.ToBase64String(bCallingAssemblyKey,0,bCallingAssemblyKey.Length);
+            string strThisKey = Convert.ToBase64String(bThisAssemblyKey,0,bThisAssemblyKey.Length);
+            string strCallingKey = Convert.ToBase64String(bCallingAssemblyKey,0,bCallingAssemblyKey.Length);
 
-            if(tk1!=tk2)
+            if(strThisKey!=strCallingKey)
                 throw new DashboardSecurityException("An assembly attempted to circumvent user interaction for a component installation",Assembly.GetCallingAssembly());
 
             bool bReboot=false;
