@@ -51,7 +51,7 @@ namespace QuaviLor.Installer
 
             SolidBrush sWhite = new SolidBrush(Color.White);
             SolidBrush sSilver = new SolidBrush(Color.Silver);
-            Font fnt = new Font("Microsoft Sans Serif", Convert.ToSingle(8.25));
+            Font fnt = new Font("Microsoft Sans Serif", 8.25F);
 
 
             e.Graphics.DrawLine(pHighlight,new PointF(0,63),new PointF(this.Width,63));
