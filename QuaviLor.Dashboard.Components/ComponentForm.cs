@@ -127,7 +127,7 @@ namespace QuaviLor.Dashboard.Components
 		{
 			int nBottom = this.ClientRectangle.Height;
 			Pen pen = new Pen(Color.Black, 1);
-			Font fnt = new Font("Verdana", Convert.ToSingle(7.5), FontStyle.Bold);
+			Font fnt = new Font("Verdana", 7.5F, FontStyle.Bold);
 			SolidBrush brText = new SolidBrush(ComponentTextColor);
 			// Background
 			try
