@@ -418,11 +418,11 @@ namespace QuaviLor.Dashboard
 			((IComponentInterface)objComponent).ComponentTextHighlight = currentTheme.V2HighlightColor;
 			try
 			{
-				((IComponentInterface)objComponent).ComponentFont = new Font(currentTheme.V2FontName, Convert.ToSingle(7.5));
+				((IComponentInterface)objComponent).ComponentFont = new Font(currentTheme.V2FontName, 7.5F);
 			}
 			catch (System.Exception)
 			{
-				((IComponentInterface)objComponent).ComponentFont = new Font("Times New Roman", Convert.ToSingle(8));
+				((IComponentInterface)objComponent).ComponentFont = new Font("Times New Roman", 8F);
 			}
 		}
 
